@@ -1,0 +1,60 @@
+using System;
+using System.Diagnostics;
+using System.Threading.Tasks;
+using Solribex.Dominio.Mensagens.ModuloCapacidade.Dados;
+using Solribex.Framework.Aplicacao.Messaging;
+using Solribex.Maquina.Mensagens.ModuloCapacidade.Clientes;
+using Solribex.Maquina.Mensagens.ModuloCapacidade.Clientes.Dados;
+using Solribex.Maquina.Mensagens.ModuloCapacidade.Dispositivos;
+using Solribex.Maquina.Mensagens.ModuloCapacidade.Dispositivos.Dados;
+
+namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.Configuracao;
+
+public class ServicoInformacaoDispositivo
+{
+	private readonly Bus bus;
+
+	private Task<InformacoesDispositivo?>? informacoesDispositivo;
+
+	public ServicoInformacaoDispositivo(Bus bus)
+	{
+		this.bus = bus;
+	}
+
+	public InformacoesDispositivo InformacoeDispositivo => (informacoesDispositivo ??= ObterInformacoesDispositivo()).Result ?? new InformacoesDispositivo();
+
+	private async Task<InformacoesDispositivo?> ObterInformacoesDispositivo()
+	{
+		InformacoesDispositivo? informacaoDispotivo = null;
+		try
+		{
+			Result<NumeroSerieDoDispositivo, AvisosDispositivo> nroSerieResult = await bus.Send(new ObterNumeroSerieDoDispositivo()).WithSync();
+			if (!nroSerieResult.TryGetValue(out NumeroSerieDoDispositivo? numeroSerieDispositivo, out AvisosDispositivo avisosNroSerie) || avisosNroSerie != 0)
+			{
+				return null;
+			}
+
+			IdentidadeCliente idCliente = numeroSerieDispositivo.IdentidadeCliente ?? new IdentidadeCliente(1);
+			var obterDispositivoResult = await bus.Send(new ObterInformacoesDispositivoPorNumeroSerie(idCliente, numeroSerieDispositivo.NumeroSerie!, "senha")).WithSync();
+			if (!obterDispositivoResult.TryGetValue(out informacaoDispotivo, out AvisosDispositivo avisoDispositivo) || avisoDispositivo != 0)
+			{
+				return null;
+			}
+			Result<Cliente, AvisosCliente> resultadoObterCliente = await bus.Send(new ObterCliente(informacaoDispotivo.Identidade, idCliente)).WithSync();
+			if (!resultadoObterCliente.TryGetValue(out Cliente? cliente, out AvisosCliente avisosCliente) || avisosCliente != 0)
+			{
+				return null;
+			}
+			if (informacaoDispotivo.TipoEmpresa != cliente.TipoEmpresa)
+			{
+				informacaoDispotivo.TipoEmpresa = cliente.TipoEmpresa;
+			}
+		}
+		catch (Exception e) when(e.Message == "The table 'dispositivo'.' was not found.")
+		{
+			Debug.WriteLine(e.Message);
+			return informacaoDispotivo;
+		}
+		return informacaoDispotivo;
+	}
+}
