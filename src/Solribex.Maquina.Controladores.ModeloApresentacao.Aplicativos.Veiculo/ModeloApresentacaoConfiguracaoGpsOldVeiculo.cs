@@ -16,6 +16,7 @@ using Solribex.Maquina.Mensagens.ModuloCapacidade.DispositivosAplicativo;
 using Solribex.Presentation.View;
 using Solribex;
 using Solribex.Maquina.Controladores.ModeloAplicacao.Veiculo.ModeloAplicacaoControlador;
+using Solribex.Maquina.Controladores.ModeloAplicacao.Veiculo.ModeloAplicacaoControlador.VeiculoGuia;
 
 namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo;
 
@@ -62,8 +63,8 @@ public class ModeloApresentacaoConfiguracaoGpsOldVeiculo : ModeloApresentacaoCon
 		{
 			return;
 		}
-		MessageDialogResult retorno = await MessageDialog.ShowQuestionAsync(LanguageResources.AposMudancaAplicativoReiniaiara).WithSync();
-		if (retorno == MessageDialogResult.Cancelar || retorno == MessageDialogResult.No)
+		MessageDialogResult retorno = await MessageDialog.ShowQuestionAsync(LanguageResourcesVeiculo4.AposMudancaAplicativoReiniaiara).WithSync();
+		if (retorno == MessageDialogResult.Cancel || retorno == MessageDialogResult.No)
 		{
 			return;
 		}
@@ -74,10 +75,10 @@ public class ModeloApresentacaoConfiguracaoGpsOldVeiculo : ModeloApresentacaoCon
 		AvisosDispositivoAplicativo alteracao = await RepositorioDispositivoAplicativoVeiculo.Alterar(Bus, base.ModeloAplicacaoControladorVeiculoGuia.SessaoDoDispositivo.Identidade.IdentidadeDispositivo, DispositivoAplicativo).WithSync();
 		if (alteracao != AvisosDispositivoAplicativo.Nenhum)
 		{
-			await MessageDialog.ShowAsync(LanguageResources.ErroGravarInformacoes).WithSync();
+			await MessageDialog.ShowAsync(LanguageResourcesVeiculo4.ErroGravarInformacoes).WithSync();
 			return;
 		}
-		await SelecaoTipoSensorPosicao.SelecionarTipoSensorPosicao(DispositivoAplicativo, DispositivoAplicativo.Parametros.TipoAntena.Value, aplicandoAlteracoes: true).WithSync();
+		await SelecaoTipoSensorPosicao.SelecionarTipoSensorPosicao(DispositivoAplicativo, DispositivoAplicativo.Parametros.TipoAntena.Value, inicializar: true).WithSync();
 		ModeloAplicacaoControladorVeiculoGuia.ComandoFinalizar.Execute(null);
 		await Task.Delay(1000).WithSync();
 		await Finish(Solribex.Void.Value).WithSync();

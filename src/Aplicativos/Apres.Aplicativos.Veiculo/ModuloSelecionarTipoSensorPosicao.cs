@@ -357,7 +357,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
             }
             if (avisosComponenteSimulado != AvisosComponenteSimulado.Sucesso)
             {
-                await messageDialog.ShowAsync(LanguageResources.ErroIniciarSimuladorSensor, null);
+                await messageDialog.ShowAsync(LanguageResourcesVeiculo4.ErroIniciarSimuladorSensor, null);
             }
         }
 
@@ -377,7 +377,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
                 await bus.Send(new AlterarSensorPosicaoPrecisoArquivo(identidadeDispositivo, 100, string.Empty));
             if (avisoSimulador != AvisosComponenteSimulado.Sucesso)
             {
-                await messageDialog.ShowAsync(LanguageResources.ErroIniciarSimuladorSensoPosicao, null);
+                await messageDialog.ShowAsync(LanguageResourcesVeiculo4.ErroIniciarSimuladorSensoPosicao, null);
             }
         }
         private async Task InicializarSetupArquivoVeiculoPreciso(Dominio.Mensagens.ModuloCapacidade.Dados.IdentidadeDispositivo identidadeDispositivo)
@@ -387,7 +387,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
                    await bus.Send(new AlterarSensorPosicaoPrecisoArquivo(identidadeDispositivo, 50, string.Empty));
             if (avisoSimulador != AvisosComponenteSimulado.Sucesso)
             {
-                await messageDialog.ShowAsync(LanguageResources.ErroIniciarSimuladorSensoPosicao, null);
+                await messageDialog.ShowAsync(LanguageResourcesVeiculo4.ErroIniciarSimuladorSensoPosicao, null);
             }
         }
         private async Task InicializarSetupFlightGearVeiculo(Dominio.Mensagens.ModuloCapacidade.Dados.IdentidadeDispositivo identidadeDispositivo)
@@ -397,7 +397,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
                    await bus.Send(new AlterarSensorPosicaoPrecisoFligthGear(identidadeDispositivo, true, serverIp: this.serverIp));
             if (avisoSimulador != AvisosComponenteSimulado.Sucesso)
             {
-                await messageDialog.ShowAsync(LanguageResources.ErroIniciarSimuladorSensorPosicaoFlightGear, null);
+                await messageDialog.ShowAsync(LanguageResourcesVeiculo4.ErroIniciarSimuladorSensorPosicaoFlightGear, null);
             }
         }
         private async Task InicializarSetupFlightGearVeiculoPreciso(Dominio.Mensagens.ModuloCapacidade.Dados.IdentidadeDispositivo identidadeDispositivo)
@@ -407,7 +407,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
                  await bus.Send(new AlterarSensorPosicaoPrecisoFligthGear(identidadeDispositivo, true, this.serverIp));
             if (avisoSimulador != AvisosComponenteSimulado.Sucesso)
             {
-                await messageDialog.ShowAsync(LanguageResources.ErroIniciarSimuladorSensoPosicao, null);
+                await messageDialog.ShowAsync(LanguageResourcesVeiculo4.ErroIniciarSimuladorSensoPosicao, null);
             }
         }
 

@@ -11,11 +11,11 @@ public class ModeloApresentacaoTelaSelecaoConfiguracaoVeiculo : PresentationMode
     private readonly NavigationController navigationController;
     private readonly Factory<PresenterBase<ModeloApresentacaoConfiguracaoVeiculoVeiculo, Void, Void>> fabricaApresentacaoConfiguracaoVeiculoVeiculo;
     private readonly Factory<PresenterBase<ModeloApresentacaoTelaSelecaoConfiguracaoVeiculoGps, Void, Void>> fabricaApresentacaoTelaSelecaoConfiguracaoVeiculoGps;
-    private readonly Factory<PresenterBase<ModeloApresentacaoConfiguracaoSecao, IdentidadeTipoControlador[], Void>> _fabricaApresentacaoConfiguracaoSecao;
+    private readonly Factory<PresenterBase<ModeloApresentacaoConfiguracaoSecaoVeiculo, IdentidadeTipoControlador[], Void>> _fabricaApresentacaoConfiguracaoSecao;
     private readonly Factory<PresenterBase<ModeloApresentacaoConfiguracaoBarraDeLuzVeiculo, Void, Void>> fabricaApresentacaoConfiguracaoBarraDeLuzVeiculo;
     private IdentidadeTipoControlador[] identidadesTiposControlador = [];
 
-    public ModeloApresentacaoTelaSelecaoConfiguracaoVeiculo(NavigationController navigationController, Factory<PresenterBase<ModeloApresentacaoConfiguracaoVeiculoVeiculo, Void, Void>> fabricaApresentacaoConfiguracaoVeiculoVeiculo, Factory<PresenterBase<ModeloApresentacaoTelaSelecaoConfiguracaoVeiculoGps, Void, Void>> fabricaApresentacaoTelaSelecaoConfiguracaoVeiculoGps, Factory<PresenterBase<ModeloApresentacaoConfiguracaoSecao, IdentidadeTipoControlador[], Void>> fabricaApresentacaoConfiguracaoSecao, Factory<PresenterBase<ModeloApresentacaoConfiguracaoBarraDeLuzVeiculo, Void, Void>> fabricaApresentacaoConfiguracaoBarraDeLuzVeiculo)
+    public ModeloApresentacaoTelaSelecaoConfiguracaoVeiculo(NavigationController navigationController, Factory<PresenterBase<ModeloApresentacaoConfiguracaoVeiculoVeiculo, Void, Void>> fabricaApresentacaoConfiguracaoVeiculoVeiculo, Factory<PresenterBase<ModeloApresentacaoTelaSelecaoConfiguracaoVeiculoGps, Void, Void>> fabricaApresentacaoTelaSelecaoConfiguracaoVeiculoGps, Factory<PresenterBase<ModeloApresentacaoConfiguracaoSecaoVeiculo, IdentidadeTipoControlador[], Void>> fabricaApresentacaoConfiguracaoSecao, Factory<PresenterBase<ModeloApresentacaoConfiguracaoBarraDeLuzVeiculo, Void, Void>> fabricaApresentacaoConfiguracaoBarraDeLuzVeiculo)
     {
         this.navigationController = navigationController;
         this.fabricaApresentacaoConfiguracaoVeiculoVeiculo = fabricaApresentacaoConfiguracaoVeiculoVeiculo;

@@ -89,7 +89,7 @@ public abstract class AplicativoVeiculo<
                    dispositivoAplicativoAvisos.ToString (),
                 LanguageResourcesVeiculo4.DispositivoAplicativoNaoCadastrado,
                 EventLevel.Error,
-                MessageDialogResult.Ok
+                MessageDialogResult.OK
             ).WithSync();
 
             await VoltarComBackButtonPress().WithSync();

@@ -7,7 +7,6 @@ using Solribex.Maquina.Controladores.ModeloAplicacao.Veiculo.ModeloAplicacaoCont
 using Solribex.Maquina.Mensagens.ModuloCapacidade.Trabalhos.Dados;
 using Solribex.Presentation.View;
 using Solribex.Presentation.View.UseCase;
-using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.ModuloTransbordo;
 using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.Configuracao.Dados;
 
 /// <summary>

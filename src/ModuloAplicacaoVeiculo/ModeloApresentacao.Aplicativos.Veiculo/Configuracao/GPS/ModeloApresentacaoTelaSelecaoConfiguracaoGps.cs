@@ -28,7 +28,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
 
         private readonly PresenterBase<ModeloApresentacaoConfiguracoesGps, IdentidadeAplicativo, Void>               apresentacaoConfiguracoesGps;
         private readonly PresenterBase<ModeloApresentacaoConfiguracaoDeslocamentoAntenaGps, IdentidadeTipoControlador, Void>   apresentacaoConfiguracaoDeslocamentoAntenaGps;
-        private readonly PresenterBase<ModeloApresentacaoConfiguracaoInformacoesGps, Void, Void>                apresentacaoConfiguracaoInformacoesGps;
+        private readonly PresenterBase<ModeloApresentacaoConfiguracaoInformacoesGpsVeiculo, Void, Void>                apresentacaoConfiguracaoInformacoesGps;
 
         private readonly SelecaoTipoSensorPosicao selecaoTipoSensorPosicao;
 
@@ -43,7 +43,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
 
             SelecaoTipoSensorPosicao                    selecaoTipoSensorPosicao,
 
-            Factory<PresenterBase<ModeloApresentacaoConfiguracaoInformacoesGps, Void, Void>>                        fabricaApresentacaoConfiguracaoInformacoesGps,
+            Factory<PresenterBase<ModeloApresentacaoConfiguracaoInformacoesGpsVeiculo, Void, Void>>                        fabricaApresentacaoConfiguracaoInformacoesGps,
             Factory<PresenterBase<ModeloApresentacaoConfiguracoesGps, IdentidadeAplicativo, Void>>            fabricaApresentacaoConfiguracoesGps,
             Factory<PresenterBase<ModeloApresentacaoConfiguracaoDeslocamentoAntenaGps, IdentidadeTipoControlador, Void>> fabricaApresentacaoConfiguracaoDeslocamentoAntenaGps)
         {

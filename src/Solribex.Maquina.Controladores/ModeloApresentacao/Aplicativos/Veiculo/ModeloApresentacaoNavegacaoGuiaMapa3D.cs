@@ -1,5 +1,6 @@
 using System;
 using Solribex.Maquina.Controladores.ModeloAplicacao.Veiculo.ModeloAplicacaoControlador;
+using Solribex.Maquina.Controladores.ModeloAplicacao.Veiculo.ModeloAplicacaoControlador.VeiculoGuia;
 using Solribex.Maquina.Controladores.Mensagens.DispositivosTrabalhandoPorAplicacao;
 using Solribex.Presentation.View;
 using Solribex.Presentation.View.UseCase;

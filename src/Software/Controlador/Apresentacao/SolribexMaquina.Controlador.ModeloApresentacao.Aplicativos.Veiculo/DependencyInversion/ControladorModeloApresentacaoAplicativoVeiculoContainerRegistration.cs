@@ -12,6 +12,7 @@ using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.Inic
 using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.ModuloGuia;
 using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.ModuloNenhum;
 using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.ModuloPilotoGuia;
+using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.TelaMenus;
 
 
 namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.DependencyInversion
@@ -27,6 +28,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
         {
             yield return new ModeloApresentacaoAplicativosContainerRegistration();
             yield return new ModeloApresentacaoContainerRegistration();
+            yield return new ControladorModeloApresentacaoAplicativoVeiculoRegistration();
             yield return new ImmutableContainerBuilder(GetRegistrations());
         }
 
@@ -72,6 +74,11 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
             yield return CreateTransient<ModeloApresentacaoTelaSelecaoInstalacaoVeiculo>();
             yield return CreateTransient<ModeloApresentacaoTelaSelecaoConfiguracaoVeiculo>();
             yield return CreateTransient<ModeloApresentacaoTelaSelecaoConfiguracaoGps>();
+
+            yield return CreateTransient<ModeloApresentacaoVeiculoLoadingScreen>();
+            yield return CreateTransient<ModeloApresentacaoVeiculoTest>();
+            yield return CreateTransient<ModeloApresentacaoConfiguracaoGpsOldVeiculo>();
+            yield return CreateTransient<ModeloApresentacaoConfiguracaoAplicativoVeiculo>();
        }
     }
 }
