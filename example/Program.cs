@@ -200,6 +200,10 @@ void Vincular(object modelo)
         {
             propriedade.SetValue(modelo, (Action<CultureInfo>)(cultura => CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = cultura));
         }
+        else if (propriedade.CanWrite && propriedade.PropertyType == typeof(ICommand) && propriedade.Name.StartsWith("ShowPopUp") && propriedade.GetValue(modelo) is null)
+        {
+            propriedade.SetValue(modelo, new SynchronizedCommand(() => saida.WriteLine($"PopUp: {propriedade.Name}")));
+        }
     }
 }
 
