@@ -10,26 +10,12 @@ namespace Solribex.Maquina.Apresentacao.ModeloApresentacao.GerenciarControladore
 /// <summary>Edits <see cref="Deslocamento"/> (metres); <see cref="ComandoSalvar"/> returns it, going back returns nothing.</summary>
 public abstract class ModeloApresentacaoConfiguracaoDeslocamentoImplemento : PresentationModelBase<Metre?, Metre?>
 {
-    private double deslocamento;
-
     protected ModeloApresentacaoConfiguracaoDeslocamentoImplemento()
     {
         ComandoSalvar = new SynchronizedCommand(() => Finish(new Metre(Deslocamento)));
     }
 
-    public double Deslocamento
-    {
-        get => deslocamento;
-        set
-        {
-            if (deslocamento == value)
-            {
-                return;
-            }
-            deslocamento = value;
-            OnPropertyChanged();
-        }
-    }
+    public double Deslocamento { get; set; }
 
     public ICommand ComandoSalvar { get; }
 

@@ -1,6 +1,6 @@
 // Stand-in for the Solribex platform: replaces the old GPS configuration screen's base
-// (Solribex.Maquina.Controladores.ModeloAplicacao.Veiculo.Configuracao.GPS): the serial ports, the selected port, antenna and
-// baud rate; the app loads and applies them (InicializarDadosConfiguracaoGps, TaskAlterarSensorPreciso), each run by a command.
+// (Solribex.Maquina.Controladores.ModeloAplicacao.Veiculo.Configuracao.GPS).
+using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using Solribex.Framework.Aplicacao.Messaging;
 using Solribex.Framework.Infraestrutura.Native;
@@ -15,10 +15,6 @@ namespace Solribex.Maquina.Controladores.ModeloAplicacao.Veiculo.Configuracao.GP
 /// <summary>Loads the configuration when it starts (and on <see cref="ComandoInicializarDados"/>); <see cref="ComandoAlterarSensorPreciso"/> applies it.</summary>
 public abstract class ModeloApresentacaoConfiguracaoGpsOld : PresentationModelBase<Void, Void>
 {
-    private string portaSerialSelecionada = string.Empty;
-    private TipoSensorPosicao tipoAntenaSelecionado;
-    private uint baundrateSelecionado;
-
     protected ModeloApresentacaoConfiguracaoGpsOld(
         Bus bus,
         MessageDialog messageDialog,
@@ -39,47 +35,11 @@ public abstract class ModeloApresentacaoConfiguracaoGpsOld : PresentationModelBa
 
     public string[] ListaPortasSeriais { get; }
 
-    public string PortaSerialSelecionada
-    {
-        get => portaSerialSelecionada;
-        set
-        {
-            if (string.Equals(portaSerialSelecionada, value, StringComparison.Ordinal))
-            {
-                return;
-            }
-            portaSerialSelecionada = value;
-            OnPropertyChanged();
-        }
-    }
+    public string PortaSerialSelecionada { get => field; set => Definir(ref field, value); } = string.Empty;
 
-    public TipoSensorPosicao TipoAntenaSelecionado
-    {
-        get => tipoAntenaSelecionado;
-        set
-        {
-            if (tipoAntenaSelecionado == value)
-            {
-                return;
-            }
-            tipoAntenaSelecionado = value;
-            OnPropertyChanged();
-        }
-    }
+    public TipoSensorPosicao TipoAntenaSelecionado { get => field; set => Definir(ref field, value); }
 
-    public uint BaundrateSelecionado
-    {
-        get => baundrateSelecionado;
-        set
-        {
-            if (baundrateSelecionado == value)
-            {
-                return;
-            }
-            baundrateSelecionado = value;
-            OnPropertyChanged();
-        }
-    }
+    public uint BaundrateSelecionado { get => field; set => Definir(ref field, value); }
 
     public ICommand ComandoInicializarDados { get; }
 
@@ -94,4 +54,13 @@ public abstract class ModeloApresentacaoConfiguracaoGpsOld : PresentationModelBa
     protected virtual Task TaskAlterarSensorPreciso() => Task.CompletedTask;
 
     protected override Task OnRunStarting(Void input) => InicializarDadosConfiguracaoGps();
+
+    private void Definir<T>(ref T campo, T valor, [CallerMemberName] string propriedade = null)
+    {
+        if (!EqualityComparer<T>.Default.Equals(campo, valor))
+        {
+            campo = valor;
+            OnPropertyChanged(propriedade);
+        }
+    }
 }

@@ -1,6 +1,5 @@
-// Stand-in for the Solribex platform: replaces the controllers' application models (Solribex.Maquina.Controladores.ModeloAplicacao.Veiculo.ModeloAplicacaoControlador),
-// one instance each. Started, a model loads the device session, its job and the controller's status from the store;
-// its commands go to the controller through the bus.
+// Stand-in for the Solribex platform: replaces the controllers' application models, one instance each
+// (Solribex.Maquina.Controladores.ModeloAplicacao.Veiculo.ModeloAplicacaoControlador).
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;

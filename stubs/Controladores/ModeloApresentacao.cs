@@ -27,7 +27,6 @@ public abstract class ModeloApresentacaoAplicativo<T0, T1, T2, T3> : Presentatio
     private readonly Factory<PresenterBase<T1, SessaoDoDispositivo, Void>> fabrica1;
     private readonly Factory<PresenterBase<T2, SessaoDoDispositivo, Void>> fabrica2;
     private readonly Factory<PresenterBase<T3, SessaoDoDispositivo, Void>> fabrica3;
-    private SessaoDoDispositivo sessaoDoDispositivo;
 
     protected ModeloApresentacaoAplicativo(
         Bus bus,
@@ -53,14 +52,10 @@ public abstract class ModeloApresentacaoAplicativo<T0, T1, T2, T3> : Presentatio
 
     public SessaoDoDispositivo SessaoDoDispositivo
     {
-        get => sessaoDoDispositivo;
+        get => field;
         private set
         {
-            if (ReferenceEquals(sessaoDoDispositivo, value))
-            {
-                return;
-            }
-            sessaoDoDispositivo = value;
+            field = value;
             OnPropertyChanged();
         }
     }
@@ -75,27 +70,14 @@ public abstract class ModeloApresentacaoAplicativo<T0, T1, T2, T3> : Presentatio
     /// Opens the screen of controller type <paramref name="valor"/> (the factory of that number) with the session;
     /// ends when that screen ends. <paramref name="animar"/> is the view's transition, which the console has not.
     /// </summary>
-    public async Task InicializarConfiguracao(ushort valor, bool animar)
+    public Task InicializarConfiguracao(ushort valor, bool animar) => valor switch
     {
-        switch (valor)
-        {
-            case 0:
-                await NavigationController.PushAsync(fabrica0.Create(), SessaoDoDispositivo).WithSync();
-                break;
-            case 1:
-                await NavigationController.PushAsync(fabrica1.Create(), SessaoDoDispositivo).WithSync();
-                break;
-            case 2:
-                await NavigationController.PushAsync(fabrica2.Create(), SessaoDoDispositivo).WithSync();
-                break;
-            case 3:
-                await NavigationController.PushAsync(fabrica3.Create(), SessaoDoDispositivo).WithSync();
-                break;
-            default:
-                await MessageDialog.ShowAsync($"Tipo de controlador {valor} desconhecido", null, EventLevel.Error).WithSync();
-                break;
-        }
-    }
+        0 => NavigationController.PushAsync(fabrica0.Create(), SessaoDoDispositivo),
+        1 => NavigationController.PushAsync(fabrica1.Create(), SessaoDoDispositivo),
+        2 => NavigationController.PushAsync(fabrica2.Create(), SessaoDoDispositivo),
+        3 => NavigationController.PushAsync(fabrica3.Create(), SessaoDoDispositivo),
+        _ => MessageDialog.ShowAsync($"Tipo de controlador {valor} desconhecido", null, EventLevel.Error),
+    };
 
     /// <summary>What the back key does: leaves the app's screen.</summary>
     public Task VoltarComBackButtonPress() => NavigationController.PopAsync(this);

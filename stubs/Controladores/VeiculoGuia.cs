@@ -1,6 +1,5 @@
-// Stand-in for the Solribex platform: replaces the guide's application model
-// (Solribex.Maquina.Controladores.ModeloAplicacao.Veiculo.ModeloAplicacaoControlador.VeiculoGuia), one instance: point A,
-// the indicators, and the realign, manoeuvre and import commands, each sent to the controller through the bus.
+// Stand-in for the Solribex platform: replaces the guide's application model, one instance
+// (Solribex.Maquina.Controladores.ModeloAplicacao.Veiculo.ModeloAplicacaoControlador.VeiculoGuia).
 using System.Windows.Input;
 using Solribex.Framework.Aplicacao.Messaging;
 using Solribex.Maquina.Cadastro.DominioControlador.Mensagens.ModuloVeiculo.Indicadores;
@@ -8,7 +7,6 @@ using Solribex.Maquina.Controladores.Mensagens.ComandosControlador;
 using Solribex.Maquina.Controladores.ModeloAplicacao.Veiculo.Modelos;
 using Solribex.Maquina.Mensagens.ModuloCapacidade.Trabalhos.Dados;
 using Solribex.Mathematics.Model.Geographic;
-using Solribex.Plataforma;
 using Solribex.Presentation.View;
 
 namespace Solribex.Maquina.Controladores.ModeloAplicacao.Veiculo.ModeloAplicacaoControlador.VeiculoGuia;
@@ -29,10 +27,10 @@ public sealed class ModeloAplicacaoControladorVeiculoGuia : ModeloAplicacaoContr
         ComandoRealinharBordaduraCentro = Comando(id => new RealinharBordadura(id, Direcao.Centro));
         ComandoManobraEsquerda = Comando(id => new Manobrar(id, Direcao.Esquerda));
         ComandoManobraDireita = Comando(id => new Manobrar(id, Direcao.Direita));
-        ComandoImportarBordadura = new ComandoComParametro(parametro => parametro is GeoPolygon2D bordadura
+        ComandoImportarBordadura = new SynchronizedCommand(parametro => parametro is GeoPolygon2D bordadura
             ? Enviar(new ImportarBordadura(TrabalhoSelecionado?.Identidade, bordadura))
             : Task.CompletedTask);
-        ComandoImportarLinhas = new ComandoComParametro(parametro => parametro is GeoPolyLine2D[] linhas
+        ComandoImportarLinhas = new SynchronizedCommand(parametro => parametro is GeoPolyLine2D[] linhas
             ? Enviar(new ImportarLinhas(TrabalhoSelecionado?.Identidade, linhas))
             : Task.CompletedTask);
     }

@@ -1,6 +1,5 @@
-// Stand-in for the Solribex platform: replaces the machine's database, the embedded devices and the controllers
-// behind the bus. One backend answers every message the app sends from an in-memory store (Armazem), loaded from
-// the JSON data file, and writes the file back after each change.
+// Stand-in for the Solribex platform: replaces the machine's database, embedded devices and controllers behind the bus: one
+// backend answers every message from an in-memory store (Armazem) loaded from the JSON data file, written back on each change.
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Serialization;

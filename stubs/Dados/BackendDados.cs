@@ -1,6 +1,5 @@
-// Stand-in for the Solribex platform: replaces the machine database's handlers. Each message the app sends about the device, its
-// session, jobs, app record, controlling records, work sessions, alarms and telemetry is answered from the store; the
-// commands change the store and write the data file back.
+// Stand-in for the Solribex platform: replaces the machine database's handlers: each query is answered from the store; each
+// command changes the store and writes the data file back.
 using Solribex.Dominio.Mensagens.ModuloCapacidade.Dados;
 using Solribex.Dominio.Mensagens.ModuloOperacao;
 using Solribex.Framework.Aplicacao.Messaging;
@@ -112,7 +111,7 @@ public sealed partial class Backend
             return AvisosDispositivo.DispositivoNaoEncontrado;
         }
         var linguagem = Enum.TryParse<TipoLinguagem.Tipo>(Dados.Dispositivo.Linguagem, true, out var tipo) ? tipo : default;
-        return new Dispositivo(mensagem.IdentidadeDispositivo, new TipoLinguagem(linguagem));
+        return new Dispositivo(new TipoLinguagem(linguagem));
     }
 
     private Result<InformacoesDispositivo, AvisosDispositivo> Responder(ObterInformacoesDispositivoPorNumeroSerie mensagem)
@@ -282,7 +281,7 @@ public sealed partial class Backend
 
     private Result<DispositivoAplicando, AvisosDispositivoAplicando> Responder(ObterOuInicializarDispositivoAplicando mensagem) =>
         EhEsteDispositivo(mensagem.Identidade.IdentidadeDispositivo)
-            ? new DispositivoAplicando(mensagem.Identidade)
+            ? new DispositivoAplicando()
             : AvisosDispositivoAplicando.DispositivoNaoEncontrado;
 
     // What the device recorded on a job: work sessions, alarms, continuous telemetry

@@ -1,7 +1,5 @@
-// Stand-in for the Solribex platform: replaces the embedded devices behind the bus. It keeps the position
-// sensors' configurations and the analog inputs from the store, answers their queries, records which simulated
-// sensor is on, publishes Configuracao*Alterada on a change and, after a network connection, each analog
-// input's status.
+// Stand-in for the Solribex platform: replaces the embedded devices behind the bus: position sensors and analog inputs from the
+// store, the simulated sensors switched on (recorded in it), Configuracao*Alterada and, after connecting, the inputs' status.
 using System.Text.Json.Serialization;
 using Solribex.Maquina.Embarcado.Componentes.Mensagens;
 using Solribex.Maquina.Embarcado.Componentes.Mensagens.ModuloBasico.EntradasAnalogica;
@@ -13,7 +11,6 @@ using Solribex.Maquina.Embarcado.Componentes.Mensagens.ModuloBasico.SensoresPosi
 using Solribex.Maquina.Embarcado.Componentes.Mensagens.ModuloBasico.SensoresPosicaoPreciso;
 using Solribex.Maquina.Embarcado.Componentes.Mensagens.ModuloBasico.SensoresPosicaoPreciso.Dados;
 using Solribex.Maquina.Embarcado.Componentes.Mensagens.ModuloBasico.SensoresPosicaoPreciso.Eventos;
-using Solribex.Maquina.Embarcado.Componentes.Mensagens.ModuloBasico.Trcs.Eventos;
 using Solribex.Maquina.Embarcado.Componentes.Mensagens.ModuloSimulado;
 using Solribex.Maquina.Embarcado.Componentes.Mensagens.ModuloSimulado.ModuloBasico;
 using Solribex.Maquina.Mensagens.ModuloEmbarcado.Componentes.Dados;
@@ -146,37 +143,17 @@ public sealed partial class Backend
         Registrar<ObterSensorPosicaoPreciso, Result<SensorPosicaoPreciso, AvisosSensorPosicaoPreciso>>(m =>
             BuscarSensorPosicao(m.IdentidadeComponente, true) is { } dados ? ParaSensorPosicaoPreciso(dados) : AvisosSensorPosicaoPreciso.SensorPosicaoPrecisoNaoEncontrado);
         Bus.RegisterHandler<ConfigurarSensorPosicao, AvisosSensorPosicao>(async (m, ct) =>
-        {
-            lock (Dados)
-            {
-                if (BuscarSensorPosicao(m.IdentidadeComponente, false) is not { } dados || m.Configuracao is null)
-                {
-                    return AvisosSensorPosicao.SensorPosicaoNaoEncontrado;
-                }
-                var c = m.Configuracao;
+            m.Configuracao is { } c && await ConfigurarSensor(m.IdentidadeComponente, false, new ConfiguracaoSensorPosicaoAlterada(m.IdentidadeComponente, c), ct, dados =>
                 (dados.Tipo, dados.Frequencia, dados.Deslocamento, dados.FilterF, dados.FilterK, dados.VelocidadeMinima) =
-                    (c.Tipo, c.Frequencia, [c.Deslocamento.X.Value, c.Deslocamento.Y.Value], c.FilterF, c.FilterK, c.VelocidadeMinima);
-                Gravar();
-            }
-            await Bus.Publish(new ConfiguracaoSensorPosicaoAlterada(m.IdentidadeComponente, m.Configuracao), ct).ConfigureAwait(false);
-            return AvisosSensorPosicao.Sucesso;
-        });
+                    (c.Tipo, c.Frequencia, [c.Deslocamento.X.Value, c.Deslocamento.Y.Value], c.FilterF, c.FilterK, c.VelocidadeMinima))
+                ? AvisosSensorPosicao.Sucesso
+                : AvisosSensorPosicao.SensorPosicaoNaoEncontrado);
         Bus.RegisterHandler<ConfigurarSensorPosicaoPreciso, AvisosSensorPosicaoPreciso>(async (m, ct) =>
-        {
-            lock (Dados)
-            {
-                if (BuscarSensorPosicao(m.IdentidadeComponente, true) is not { } dados || m.Configuracao is null)
-                {
-                    return AvisosSensorPosicaoPreciso.SensorPosicaoPrecisoNaoEncontrado;
-                }
-                var c = m.Configuracao;
+            m.Configuracao is { } c && await ConfigurarSensor(m.IdentidadeComponente, true, new ConfiguracaoSensorPosicaoPrecisoAlterada(m.IdentidadeComponente, c), ct, dados =>
                 (dados.Tipo, dados.Frequencia, dados.Deslocamento, dados.Altura, dados.FilterF, dados.FilterK, dados.VelocidadeMinima) =
-                    (c.Tipo, c.Frequencia, [c.Deslocamento.X.Value, c.Deslocamento.Y.Value], c.Altura.Value, c.FilterF, c.FilterK, c.VelocidadeMinima);
-                Gravar();
-            }
-            await Bus.Publish(new ConfiguracaoSensorPosicaoPrecisoAlterada(m.IdentidadeComponente, m.Configuracao), ct).ConfigureAwait(false);
-            return AvisosSensorPosicaoPreciso.Sucesso;
-        });
+                    (c.Tipo, c.Frequencia, [c.Deslocamento.X.Value, c.Deslocamento.Y.Value], c.Altura.Value, c.FilterF, c.FilterK, c.VelocidadeMinima))
+                ? AvisosSensorPosicaoPreciso.Sucesso
+                : AvisosSensorPosicaoPreciso.SensorPosicaoPrecisoNaoEncontrado);
 
         Registrar<ObterTodosComponentesConectados, Result<Componente[], AvisosComponente>>(m =>
         {
@@ -209,10 +186,6 @@ public sealed partial class Backend
                     try
                     {
                         await Task.Delay(AtrasoStatusEntradas).ConfigureAwait(false);
-                        if (m.Conectar)
-                        {
-                            await Bus.Publish(new RedeEletronicaConectada(m.IdentidadeDispositivo, m.Porta, m.Baudrate)).ConfigureAwait(false);
-                        }
                         foreach (var evento in entradas)
                         {
                             await Bus.Publish(evento).ConfigureAwait(false);
@@ -257,10 +230,8 @@ public sealed partial class Backend
 
         Registrar<AlterarSensorPosicaoSerial, AvisosComponenteSimulado>(m => AlterarSensorSerial(m.Ligar, false, m.Porta, m.Baudrate, m.Tipo));
         Registrar<AlterarSensorPosicaoPrecisoSerial, AvisosComponenteSimulado>(m => AlterarSensorSerial(m.Ligar, true, m.Porta, m.Baudrate, m.Tipo));
-        Registrar<AlterarSensorPosicaoArquivo, AvisosComponenteSimulado>(m =>
-            AlterarSensorSimulado(ModuloSensorSimulado.Arquivo, false, m.Ligar, s => (s.Arquivo, s.Intervalo) = (m.Arquivo, m.Intervalo)));
-        Registrar<AlterarSensorPosicaoPrecisoArquivo, AvisosComponenteSimulado>(m =>
-            AlterarSensorSimulado(ModuloSensorSimulado.Arquivo, true, m.Ligar, s => (s.Arquivo, s.Intervalo) = (m.Arquivo, m.Intervalo)));
+        Registrar<AlterarSensorPosicaoArquivo, AvisosComponenteSimulado>(m => AlterarSensorArquivo(m, false));
+        Registrar<AlterarSensorPosicaoPrecisoArquivo, AvisosComponenteSimulado>(m => AlterarSensorArquivo(m, true));
         Registrar<AlterarSensorPosicaoFligthGear, AvisosComponenteSimulado>(m =>
             AlterarSensorSimulado(ModuloSensorSimulado.FlightGear, false, m.Ligar, s => s.Servidor = m.ServerIp));
         Registrar<AlterarSensorPosicaoPrecisoFligthGear, AvisosComponenteSimulado>(m =>
@@ -279,6 +250,22 @@ public sealed partial class Backend
 
     private SensorPosicaoDados BuscarSensorPosicao(IdentidadeComponente identidade, bool preciso) =>
         identidade is null ? null : BuscarSensoresPosicao(preciso).FirstOrDefault(s => s.Componente == identidade.Valor);
+
+    /// <summary>Applies a configuration to a sensor of the store, saves, and publishes <paramref name="alterada"/>; false when there is no such sensor.</summary>
+    private async Task<bool> ConfigurarSensor<TEvento>(IdentidadeComponente identidade, bool preciso, TEvento alterada, CancellationToken ct, Action<SensorPosicaoDados> aplicar)
+    {
+        lock (Dados)
+        {
+            if (BuscarSensorPosicao(identidade, preciso) is not { } dados)
+            {
+                return false;
+            }
+            aplicar(dados);
+            Gravar();
+        }
+        await Bus.Publish(alterada, ct).ConfigureAwait(false);
+        return true;
+    }
 
     private EntradaAnalogicaDados BuscarEntradaAnalogica(IdentidadeComponente identidade)
     {
@@ -312,6 +299,9 @@ public sealed partial class Backend
         }
         return AlterarSensorSimulado(ModuloSensorSimulado.Serial, preciso, ligar, s => (s.Porta, s.Baudrate, s.Tipo) = (porta, baudrate, tipo));
     }
+
+    private AvisosComponenteSimulado AlterarSensorArquivo(AlteracaoSensorPosicaoArquivo m, bool preciso) =>
+        AlterarSensorSimulado(ModuloSensorSimulado.Arquivo, preciso, m.Ligar, s => (s.Arquivo, s.Intervalo) = (m.Arquivo, m.Intervalo));
 
     private AvisosComponenteSimulado AlterarSensorAnalogico(AlteracaoSensorPosicaoAnalogico m, bool preciso)
     {

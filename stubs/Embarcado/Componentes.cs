@@ -10,8 +10,7 @@ namespace Solribex.Maquina.Embarcado.Componentes.Mensagens;
 
 public enum AvisosComponente
 {
-    Sucesso = 0,
-    NenhumComponenteConectado,
+    NenhumComponenteConectado = 1,
 }
 
 public sealed record ObterTodosComponentesConectados(IdentidadeDispositivo IdentidadeDispositivo, IdentidadeTipoComponente Tipo)

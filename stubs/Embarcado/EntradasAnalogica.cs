@@ -16,14 +16,18 @@ public enum AvisosEntradaAnalogica
 public sealed record ObterEntradaAnalogica(IdentidadeDispositivo IdentidadeDispositivo, IdentidadeComponente IdentidadeComponente)
     : IMensagem<Result<EntradaAnalogica, AvisosEntradaAnalogica>>;
 
-public sealed class ConfigurarEntradaAnalogica(
-    IdentidadeDispositivo identidadeDispositivo,
-    IdentidadeComponente identidadeEntradaAnalogica,
-    ConfiguracaoEntradaAnalogica configuracaoEntradaAnalogica) : IMensagem<AvisosEntradaAnalogica>
+public sealed class ConfigurarEntradaAnalogica : IMensagem<AvisosEntradaAnalogica>
 {
-    public IdentidadeDispositivo IdentidadeDispositivo { get; } = identidadeDispositivo;
+    public ConfigurarEntradaAnalogica(
+        IdentidadeDispositivo identidadeDispositivo,
+        IdentidadeComponente identidadeEntradaAnalogica,
+        ConfiguracaoEntradaAnalogica configuracaoEntradaAnalogica)
+    {
+        IdentidadeEntradaAnalogica = identidadeEntradaAnalogica;
+        ConfiguracaoEntradaAnalogica = configuracaoEntradaAnalogica;
+    }
 
-    public IdentidadeComponente IdentidadeEntradaAnalogica { get; } = identidadeEntradaAnalogica;
+    public IdentidadeComponente IdentidadeEntradaAnalogica { get; }
 
-    public ConfiguracaoEntradaAnalogica ConfiguracaoEntradaAnalogica { get; } = configuracaoEntradaAnalogica;
+    public ConfiguracaoEntradaAnalogica ConfiguracaoEntradaAnalogica { get; }
 }

@@ -4,7 +4,6 @@ using Solribex.Dominio.Mensagens.ModuloCapacidade.Dados;
 using Solribex.Framework.Aplicacao.Messaging;
 using Solribex.Maquina.Embarcado.Componentes.Mensagens.ModuloBasico.SensoresPosicao.Dados;
 using Solribex.Maquina.Mensagens.ModuloEmbarcado.Componentes.Dados;
-using Solribex.Mathematics.Model.Dimensions.PlaneAngle;
 using Solribex.Mathematics.Model.Dimensions.Speed;
 using Solribex.Mathematics.Model.Geographic;
 
@@ -18,25 +17,15 @@ public sealed record AlterarSensorPosicaoSerial(IdentidadeDispositivo Identidade
 public sealed record AlterarSensorPosicaoPrecisoSerial(IdentidadeDispositivo IdentidadeDispositivo, bool Ligar, string Porta, uint Baudrate, bool UsarConfiguracao, TipoSensorPosicao Tipo)
     : IMensagem<AvisosComponenteSimulado>;
 
-/// <summary>Plays a position file every <see cref="Intervalo"/> ms (0: off).</summary>
-public sealed class AlterarSensorPosicaoArquivo : IMensagem<AvisosComponenteSimulado>
+/// <summary>Plays a position file into a sensor every <see cref="Intervalo"/> ms, or switches it off.</summary>
+public abstract class AlteracaoSensorPosicaoArquivo : IMensagem<AvisosComponenteSimulado>
 {
-    public AlterarSensorPosicaoArquivo(IdentidadeDispositivo identidadeDispositivo, int intervalo, string arquivo)
+    private protected AlteracaoSensorPosicaoArquivo(bool ligar, int intervalo, string arquivo)
     {
-        IdentidadeDispositivo = identidadeDispositivo;
-        Intervalo = intervalo;
-        Ligar = intervalo > 0;
-        Arquivo = arquivo;
-    }
-
-    public AlterarSensorPosicaoArquivo(IdentidadeDispositivo identidadeDispositivo, bool ligar, string arquivo)
-    {
-        IdentidadeDispositivo = identidadeDispositivo;
         Ligar = ligar;
+        Intervalo = intervalo;
         Arquivo = arquivo;
     }
-
-    public IdentidadeDispositivo IdentidadeDispositivo { get; }
 
     public bool Ligar { get; }
 
@@ -45,31 +34,32 @@ public sealed class AlterarSensorPosicaoArquivo : IMensagem<AvisosComponenteSimu
     public string Arquivo { get; }
 }
 
-/// <summary>Plays a position file into the precise sensor every <see cref="Intervalo"/> ms (0: off).</summary>
-public sealed class AlterarSensorPosicaoPrecisoArquivo : IMensagem<AvisosComponenteSimulado>
+public sealed class AlterarSensorPosicaoArquivo : AlteracaoSensorPosicaoArquivo
 {
-    public AlterarSensorPosicaoPrecisoArquivo(IdentidadeDispositivo identidadeDispositivo, int intervalo, string arquivo)
+    /// <param name="intervalo">ms; 0 switches the sensor off.</param>
+    public AlterarSensorPosicaoArquivo(IdentidadeDispositivo identidadeDispositivo, int intervalo, string arquivo)
+        : base(intervalo > 0, intervalo, arquivo)
     {
-        IdentidadeDispositivo = identidadeDispositivo;
-        Intervalo = intervalo;
-        Ligar = intervalo > 0;
-        Arquivo = arquivo;
+    }
+
+    public AlterarSensorPosicaoArquivo(IdentidadeDispositivo identidadeDispositivo, bool ligar, string arquivo)
+        : base(ligar, 0, arquivo)
+    {
+    }
+}
+
+public sealed class AlterarSensorPosicaoPrecisoArquivo : AlteracaoSensorPosicaoArquivo
+{
+    /// <param name="intervalo">ms; 0 switches the sensor off.</param>
+    public AlterarSensorPosicaoPrecisoArquivo(IdentidadeDispositivo identidadeDispositivo, int intervalo, string arquivo)
+        : base(intervalo > 0, intervalo, arquivo)
+    {
     }
 
     public AlterarSensorPosicaoPrecisoArquivo(IdentidadeDispositivo identidadeDispositivo, bool ligar, string arquivo)
+        : base(ligar, 0, arquivo)
     {
-        IdentidadeDispositivo = identidadeDispositivo;
-        Ligar = ligar;
-        Arquivo = arquivo;
     }
-
-    public IdentidadeDispositivo IdentidadeDispositivo { get; }
-
-    public bool Ligar { get; }
-
-    public int Intervalo { get; }
-
-    public string Arquivo { get; }
 }
 
 /// <summary>Switches the position sensor fed by a FlightGear server on or off.</summary>
@@ -77,14 +67,17 @@ public sealed record AlterarSensorPosicaoFligthGear(IdentidadeDispositivo Identi
     : IMensagem<AvisosComponenteSimulado>;
 
 /// <summary>Switches the precise position sensor fed by a FlightGear server on or off.</summary>
-public sealed class AlterarSensorPosicaoPrecisoFligthGear(IdentidadeDispositivo identidadeDispositivo, bool ligar, string serverIp)
-    : IMensagem<AvisosComponenteSimulado>
+public sealed class AlterarSensorPosicaoPrecisoFligthGear : IMensagem<AvisosComponenteSimulado>
 {
-    public IdentidadeDispositivo IdentidadeDispositivo { get; } = identidadeDispositivo;
+    public AlterarSensorPosicaoPrecisoFligthGear(IdentidadeDispositivo identidadeDispositivo, bool ligar, string serverIp)
+    {
+        Ligar = ligar;
+        ServerIp = serverIp;
+    }
 
-    public bool Ligar { get; } = ligar;
+    public bool Ligar { get; }
 
-    public string ServerIp { get; } = serverIp;
+    public string ServerIp { get; }
 }
 
 /// <summary>
@@ -94,7 +87,6 @@ public sealed class AlterarSensorPosicaoPrecisoFligthGear(IdentidadeDispositivo 
 public abstract class AlteracaoSensorPosicaoAnalogico : IMensagem<AvisosComponenteSimulado>
 {
     private protected AlteracaoSensorPosicaoAnalogico(
-        IdentidadeDispositivo identidadeDispositivo,
         Position2D? posicaoInicial = null,
         KilometrePerHour? velocidadeLinear = null,
         ArcDegreePerSecond? velocidadeAngular = null,
@@ -102,7 +94,6 @@ public abstract class AlteracaoSensorPosicaoAnalogico : IMensagem<AvisosComponen
         IdentidadeComponente entradaEixoX = null,
         bool defineEntradas = false)
     {
-        IdentidadeDispositivo = identidadeDispositivo;
         PosicaoInicial = posicaoInicial;
         VelocidadeLinear = velocidadeLinear;
         VelocidadeAngular = velocidadeAngular;
@@ -110,8 +101,6 @@ public abstract class AlteracaoSensorPosicaoAnalogico : IMensagem<AvisosComponen
         EntradaEixoX = entradaEixoX;
         DefineEntradas = defineEntradas;
     }
-
-    public IdentidadeDispositivo IdentidadeDispositivo { get; }
 
     public Position2D? PosicaoInicial { get; }
 
@@ -131,22 +120,21 @@ public abstract class AlteracaoSensorPosicaoAnalogico : IMensagem<AvisosComponen
 public sealed class AlterarSensorPosicaoAnalogico : AlteracaoSensorPosicaoAnalogico
 {
     public AlterarSensorPosicaoAnalogico(IdentidadeDispositivo identidadeDispositivo)
-        : base(identidadeDispositivo)
     {
     }
 
     public AlterarSensorPosicaoAnalogico(IdentidadeDispositivo identidadeDispositivo, Position2D posicaoInicial)
-        : base(identidadeDispositivo, posicaoInicial: posicaoInicial)
+        : base(posicaoInicial: posicaoInicial)
     {
     }
 
     public AlterarSensorPosicaoAnalogico(IdentidadeDispositivo identidadeDispositivo, KilometrePerHour velocidadeLinear, ArcDegreePerSecond velocidadeAngular)
-        : base(identidadeDispositivo, velocidadeLinear: velocidadeLinear, velocidadeAngular: velocidadeAngular)
+        : base(velocidadeLinear: velocidadeLinear, velocidadeAngular: velocidadeAngular)
     {
     }
 
     public AlterarSensorPosicaoAnalogico(IdentidadeDispositivo identidadeDispositivo, IdentidadeComponente entradaEixoY, IdentidadeComponente entradaEixoX)
-        : base(identidadeDispositivo, entradaEixoY: entradaEixoY, entradaEixoX: entradaEixoX, defineEntradas: true)
+        : base(entradaEixoY: entradaEixoY, entradaEixoX: entradaEixoX, defineEntradas: true)
     {
     }
 }
@@ -154,22 +142,21 @@ public sealed class AlterarSensorPosicaoAnalogico : AlteracaoSensorPosicaoAnalog
 public sealed class AlterarSensorPosicaoPrecisoAnalogico : AlteracaoSensorPosicaoAnalogico
 {
     public AlterarSensorPosicaoPrecisoAnalogico(IdentidadeDispositivo identidadeDispositivo)
-        : base(identidadeDispositivo)
     {
     }
 
     public AlterarSensorPosicaoPrecisoAnalogico(IdentidadeDispositivo identidadeDispositivo, Position2D posicaoInicial)
-        : base(identidadeDispositivo, posicaoInicial: posicaoInicial)
+        : base(posicaoInicial: posicaoInicial)
     {
     }
 
     public AlterarSensorPosicaoPrecisoAnalogico(IdentidadeDispositivo identidadeDispositivo, KilometrePerHour velocidadeLinear, ArcDegreePerSecond velocidadeAngular)
-        : base(identidadeDispositivo, velocidadeLinear: velocidadeLinear, velocidadeAngular: velocidadeAngular)
+        : base(velocidadeLinear: velocidadeLinear, velocidadeAngular: velocidadeAngular)
     {
     }
 
     public AlterarSensorPosicaoPrecisoAnalogico(IdentidadeDispositivo identidadeDispositivo, IdentidadeComponente entradaEixoY, IdentidadeComponente entradaEixoX)
-        : base(identidadeDispositivo, entradaEixoY: entradaEixoY, entradaEixoX: entradaEixoX, defineEntradas: true)
+        : base(entradaEixoY: entradaEixoY, entradaEixoX: entradaEixoX, defineEntradas: true)
     {
     }
 }

@@ -1,8 +1,7 @@
-// Stand-in for the Solribex platform: replaces the serial network's events
-// (Solribex.Maquina.Embarcado.Componentes.Mensagens.ModuloBasico.Trcs.Eventos).
-using Solribex.Dominio.Mensagens.ModuloCapacidade.Dados;
-
+// Stand-in for the Solribex platform: the serial network's events namespace (Solribex.Maquina.Embarcado.Componentes.Mensagens.ModuloBasico.Trcs.Eventos),
+// which our code imports but takes nothing from; a using-directive needs it to exist, so it holds one internal marker type.
 namespace Solribex.Maquina.Embarcado.Componentes.Mensagens.ModuloBasico.Trcs.Eventos;
 
-/// <summary>Published when the device's electronic network is connected.</summary>
-public sealed record RedeEletronicaConectada(IdentidadeDispositivo IdentidadeDispositivo, string Porta, uint Baudrate);
+internal static class Marcador
+{
+}

@@ -1,6 +1,5 @@
 // Stand-in for the Solribex platform: replaces the presentation-model base, the presenter and the factory
 // (Solribex.Presentation.View.UseCase). A screen runs under the console NavigationController.
-using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Microsoft.Extensions.DependencyInjection;
 
@@ -10,14 +9,14 @@ namespace Solribex.Presentation.View.UseCase;
 /// A screen's model: started with <typeparamref name="TIn"/> by a push; it ends with a
 /// <typeparamref name="TOut"/> by <see cref="Finish"/>, or with the default when popped.
 /// </summary>
-public abstract class PresentationModelBase<TIn, TOut> : INotifyPropertyChanged, IDisposable
+public abstract class PresentationModelBase<TIn, TOut> : IDisposable
 {
     private NavigationController navigationController;
 
-    public event PropertyChangedEventHandler PropertyChanged;
-
+    /// <summary>No view binds in the console, so nothing listens.</summary>
     public virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
-        => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+    {
+    }
 
     public void Dispose()
     {

@@ -143,7 +143,6 @@ public enum EventLevel
 {
     Medium,
     Error,
-    Critical,
 }
 
 public enum MessageDialogResult
@@ -157,11 +156,6 @@ public enum MessageDialogResult
 /// <summary>Writes messages to a writer; a question reads its answer (s/n) from a reader.</summary>
 public class MessageDialog(TextReader entrada, TextWriter saida)
 {
-    public MessageDialog()
-        : this(Console.In, Console.Out)
-    {
-    }
-
     /// <summary>Shows the message; the answer is the button it offers.</summary>
     public Task<MessageDialogResult> ShowAsync(string menssagem, string titulo = null,
         EventLevel eventoLevel = EventLevel.Medium, MessageDialogResult botao = MessageDialogResult.OK)
@@ -198,32 +192,27 @@ public class MessageDialog(TextReader entrada, TextWriter saida)
     }
 }
 
-/// <summary>Reads a file's path from a reader (several, separated by ';', when allowed).</summary>
+/// <summary>Reads a file's path from a reader.</summary>
 public class OpenFileDialog(TextReader entrada, TextWriter saida)
 {
-    public OpenFileDialog()
-        : this(Console.In, Console.Out)
-    {
-    }
-
     /// <summary>The chosen files by name, with their contents; empty when none is given.</summary>
     public async Task<IReadOnlyDictionary<string, Stream>> OpenAsync(bool multiselecao, IEnumerable<string> filtros)
     {
         var aceitos = filtros.Select(filtro => filtro.TrimStart('*', '.')).ToArray();
         saida.WriteLine(string.Format(TextosConsole.Arquivo, string.Join(", ", aceitos)));
-        var linha = await entrada.ReadLineAsync() ?? string.Empty;
-        var caminhos = multiselecao ? linha.Split(';') : [linha];
+        var caminho = (await entrada.ReadLineAsync() ?? string.Empty).Trim().Trim('"');
         var arquivos = new Dictionary<string, Stream>();
-        foreach (var caminho in caminhos.Select(c => c.Trim().Trim('"')).Where(c => c.Length > 0))
+        if (caminho.Length == 0)
         {
-            var extensao = Path.GetExtension(caminho).TrimStart('.');
-            if (!File.Exists(caminho) || !aceitos.Any(f => f == "*" || f.Equals(extensao, StringComparison.OrdinalIgnoreCase)))
-            {
-                saida.WriteLine(string.Format(TextosConsole.ArquivoRecusado, caminho));
-                continue;
-            }
-            arquivos[Path.GetFileName(caminho)] = new MemoryStream(await File.ReadAllBytesAsync(caminho));
+            return arquivos;
         }
+        var extensao = Path.GetExtension(caminho).TrimStart('.');
+        if (!File.Exists(caminho) || !aceitos.Any(f => f == "*" || f.Equals(extensao, StringComparison.OrdinalIgnoreCase)))
+        {
+            saida.WriteLine(string.Format(TextosConsole.ArquivoRecusado, caminho));
+            return arquivos;
+        }
+        arquivos[Path.GetFileName(caminho)] = new MemoryStream(await File.ReadAllBytesAsync(caminho));
         return arquivos;
     }
 }
@@ -246,7 +235,7 @@ public enum SynchronizationBehavior
 /// </summary>
 public class SynchronizedCommand : System.Windows.Input.ICommand
 {
-    private readonly Func<Task> executar;
+    private readonly Func<object, Task> executar;
     private bool executando;
 
     public SynchronizedCommand(Action execute, SynchronizationBehavior synchronizationBehavior = SynchronizationBehavior.Disable,
@@ -261,6 +250,12 @@ public class SynchronizedCommand : System.Windows.Input.ICommand
 
     public SynchronizedCommand(Func<Task> execute, SynchronizationBehavior synchronizationBehavior = SynchronizationBehavior.Disable,
         bool respectSynchronizationBehaviourWhileExecuting = false)
+        : this(_ => execute())
+    {
+    }
+
+    /// <summary>A command that hands its parameter on (the platform's import and selection commands).</summary>
+    public SynchronizedCommand(Func<object, Task> execute)
     {
         executar = execute;
     }
@@ -277,15 +272,15 @@ public class SynchronizedCommand : System.Windows.Input.ICommand
     }
 
     /// <summary>Runs the command and gives its run; a completed task when it is already running.</summary>
-    public Task ExecuteAsync(object parameter) => executando ? Task.CompletedTask : Executar();
+    public Task ExecuteAsync(object parameter) => executando ? Task.CompletedTask : Executar(parameter);
 
-    private async Task Executar()
+    private async Task Executar(object parameter)
     {
         executando = true;
         CanExecuteChanged?.Invoke(this, EventArgs.Empty);
         try
         {
-            await executar();
+            await executar(parameter);
         }
         finally
         {

@@ -17,14 +17,14 @@ public readonly struct Result<T, E>
     private readonly E avisos;
     private readonly bool temValor;
 
-    public Result(T valor)
+    private Result(T valor)
     {
         this.valor = valor;
         avisos = default;
         temValor = valor is not null;
     }
 
-    public Result(E avisos)
+    private Result(E avisos)
     {
         valor = default;
         this.avisos = avisos;

@@ -43,20 +43,16 @@ public sealed partial class Backend
                 return AvisosMapa.OperacaoRealizadaComSucesso;
             }
         });
-        Registrar<AlterarVisibilidadeGrid, AvisosMapa>(m => NoMapa(m.IdentidadeMapa, mapa => mapa.AlterarVisibilidadeGrid(m.Grade, m.Eixos)));
-        Registrar<LigarPerspectiva, AvisosMapa>(m => NoMapa(m.IdentidadeMapa, mapa => mapa.LigarPerspectiva(m.Ligar)));
+        Registrar<AlterarVisibilidadeGrid, AvisosMapa>(m => NoMapa(m.IdentidadeMapa));
+        Registrar<LigarPerspectiva, AvisosMapa>(m => NoMapa(m.IdentidadeMapa));
+        Registrar<SelecionarVeiculo, AvisosMapa>(m => NoMapa(m.IdentidadeMapaVeiculo?.IdentidadeMapa));
         Registrar<LigarVistaAerea, AvisosMapa>(m => NoMapa(m.IdentidadeMapa, mapa => mapa.LigarVistaAerea(new VistaAerea(m.MinX, m.MinY, m.MaxX, m.MaxY))));
         Registrar<AlterarZoom, AvisosMapa>(m => NoMapa(m.IdentidadeMapa, mapa => mapa.AlterarZoom(m.Aproximar)));
         Registrar<RedesenharMapa, AvisosMapa>(m => NoMapa(m.IdentidadeMapa, mapa => mapa.Redesenhar()));
-        Registrar<SelecionarVeiculo, AvisosMapa>(m => NoMapa(m.IdentidadeMapaVeiculo?.IdentidadeMapa, mapa => mapa.SelecionarVeiculo(m.IdentidadeMapaVeiculo.Valor)));
-        Registrar<CadastrarLayerImutavel, IdentidadeMapaLayerImutavel>(m =>
-        {
-            var mapa = BuscarMapa(m.IdentidadeMapa);
-            return mapa?.CadastrarLayer(m.Tipo);
-        });
+        Registrar<CadastrarLayerImutavel, IdentidadeMapaLayerImutavel>(m => BuscarMapa(m.IdentidadeMapa)?.CadastrarLayer());
         Registrar<CadastrarPoligonoImutavel, AvisosMapa>(m => NoLayer(m.IdentidadeLayer, layer => layer.CadastrarPoligono(m.Poligono, m.Valor)));
         Registrar<AlterarLegendaImutavel, AvisosMapa>(m => NoLayer(m.IdentidadeLayer, layer => layer.AlterarLegenda(m.Legenda)));
-        Registrar<AlterarDistanciaDeVizualizacaoLayerImutavel, AvisosMapa>(m => NoLayer(m.IdentidadeLayer, layer => layer.AlterarDistanciaDeVisualizacao(m.Distancia)));
+        Registrar<AlterarDistanciaDeVizualizacaoLayerImutavel, AvisosMapa>(m => NoLayer(m.IdentidadeLayer));
     }
 
     private Mapa3DLight BuscarMapa(IdentidadeMapa identidade)
@@ -67,25 +63,27 @@ public sealed partial class Backend
         }
     }
 
-    private AvisosMapa NoMapa(IdentidadeMapa identidade, Action<Mapa3DLight> alterar)
+    /// <summary>Applies <paramref name="alterar"/> to the map, if given; what the control does not keep only needs the map.</summary>
+    private AvisosMapa NoMapa(IdentidadeMapa identidade, Action<Mapa3DLight> alterar = null)
     {
         var mapa = BuscarMapa(identidade);
         if (mapa is null)
         {
             return AvisosMapa.MapaNaoEncontrado;
         }
-        alterar(mapa);
+        alterar?.Invoke(mapa);
         return AvisosMapa.OperacaoRealizadaComSucesso;
     }
 
-    private AvisosMapa NoLayer(IdentidadeMapaLayerImutavel identidade, Action<LayerMapa> alterar)
+    private AvisosMapa NoLayer(IdentidadeMapaLayerImutavel identidade, Action<LayerMapa> alterar = null)
     {
-        var layer = BuscarMapa(identidade?.IdentidadeMapa)?.Layer(identidade);
+        var mapa = BuscarMapa(identidade?.IdentidadeMapa);
+        var layer = mapa?.Layer(identidade);
         if (layer is null)
         {
-            return identidade is null || BuscarMapa(identidade.IdentidadeMapa) is null ? AvisosMapa.MapaNaoEncontrado : AvisosMapa.LayerNaoEncontrado;
+            return mapa is null ? AvisosMapa.MapaNaoEncontrado : AvisosMapa.LayerNaoEncontrado;
         }
-        alterar(layer);
+        alterar?.Invoke(layer);
         return AvisosMapa.OperacaoRealizadaComSucesso;
     }
 }

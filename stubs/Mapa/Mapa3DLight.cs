@@ -2,7 +2,6 @@
 // what the renderer was told (layers, polygons with their legend colour, view box, zoom) so the host can print it.
 using Solribex.Mapa.Mensagens;
 using Solribex.Mapa.Mensagens.LayersImutaveis.Dados;
-using Solribex.Mapa.Mensagens.LayersMutaveis.Dados;
 using Solribex.Mapa.Mensagens.Mapas.Dados;
 using Solribex.Mathematics.Model.Drawing;
 using Solribex.Mathematics.Model.Geometry.DoublePrecision;
@@ -15,14 +14,6 @@ public sealed class Mapa3DLight : IMapa3DLight
 
     /// <summary>The identity the renderer gave it; null while not registered.</summary>
     public IdentidadeMapa Identidade { get; private set; }
-
-    public bool GradeVisivel { get; private set; } = true;
-
-    public bool EixosVisiveis { get; private set; } = true;
-
-    public bool Perspectiva { get; private set; } = true;
-
-    public byte? VeiculoSelecionado { get; private set; }
 
     /// <summary>The box (metres) of the top view; null while there is none.</summary>
     public VistaAerea VistaAerea { get; private set; }
@@ -43,30 +34,17 @@ public sealed class Mapa3DLight : IMapa3DLight
         }
     }
 
-    internal void Registrar(IdentidadeMapa identidade)
-    {
-        lock (layers)
-        {
-            Identidade = identidade;
-            layers.Clear();
-            (GradeVisivel, EixosVisiveis, Perspectiva, VeiculoSelecionado, VistaAerea, Zoom, Redesenhos) = (true, true, true, null, null, 0, 0);
-        }
-    }
+    internal void Registrar(IdentidadeMapa identidade) => Identidade = identidade;
 
+    /// <summary>Unregistered, it forgets all it was told.</summary>
     internal void Descadastrar()
     {
         lock (layers)
         {
-            Identidade = null;
             layers.Clear();
+            (Identidade, VistaAerea, Zoom, Redesenhos) = (null, null, 0, 0);
         }
     }
-
-    internal void AlterarVisibilidadeGrid(bool grade, bool eixos) => (GradeVisivel, EixosVisiveis) = (grade, eixos);
-
-    internal void LigarPerspectiva(bool ligar) => Perspectiva = ligar;
-
-    internal void SelecionarVeiculo(byte veiculo) => VeiculoSelecionado = veiculo;
 
     internal void LigarVistaAerea(VistaAerea vista) => (VistaAerea, Zoom) = (vista, 0);
 
@@ -74,11 +52,11 @@ public sealed class Mapa3DLight : IMapa3DLight
 
     internal void Redesenhar() => Redesenhos++;
 
-    internal IdentidadeMapaLayerImutavel CadastrarLayer(LayerType tipo)
+    internal IdentidadeMapaLayerImutavel CadastrarLayer()
     {
         lock (layers)
         {
-            var layer = new LayerMapa(new IdentidadeMapaLayerImutavel(Identidade, layers.Count + 1), tipo);
+            var layer = new LayerMapa(new IdentidadeMapaLayerImutavel(Identidade, layers.Count + 1));
             layers.Add(layer);
             return layer.Identidade;
         }
@@ -96,18 +74,12 @@ public sealed class Mapa3DLight : IMapa3DLight
 /// <summary>The box a top view frames, in metres.</summary>
 public sealed record VistaAerea(float MinX, float MinY, float MaxX, float MaxY);
 
-public sealed class LayerMapa(IdentidadeMapaLayerImutavel identidade, LayerType tipo)
+public sealed class LayerMapa(IdentidadeMapaLayerImutavel identidade)
 {
     private readonly List<PoligonoMapa> poligonos = [];
+    private LegendWithPaint legenda;
 
     public IdentidadeMapaLayerImutavel Identidade { get; } = identidade;
-
-    public LayerType Tipo { get; } = tipo;
-
-    public LegendWithPaint Legenda { get; private set; }
-
-    /// <summary>The distance (metres) from which the layer is drawn; null for always.</summary>
-    public float? DistanciaDeVisualizacao { get; private set; }
 
     public PoligonoMapa[] Poligonos
     {
@@ -124,16 +96,16 @@ public sealed class LayerMapa(IdentidadeMapaLayerImutavel identidade, LayerType 
     {
         lock (poligonos)
         {
-            poligonos.Add(new PoligonoMapa(poligono, valor, Legenda?.GetColor(valor)));
+            poligonos.Add(new PoligonoMapa(poligono, valor, legenda?.GetColor(valor)));
         }
     }
 
     /// <summary>Sets the legend and colours every polygon with it.</summary>
-    internal void AlterarLegenda(LegendWithPaint legenda)
+    internal void AlterarLegenda(LegendWithPaint novaLegenda)
     {
         lock (poligonos)
         {
-            Legenda = legenda;
+            legenda = novaLegenda;
             for (var i = 0; i < poligonos.Count; i++)
             {
                 poligonos[i] = poligonos[i] with { Cor = legenda?.GetColor(poligonos[i].Valor) };
@@ -141,13 +113,11 @@ public sealed class LayerMapa(IdentidadeMapaLayerImutavel identidade, LayerType 
         }
     }
 
-    internal void AlterarDistanciaDeVisualizacao(float distancia) => DistanciaDeVisualizacao = distancia;
-
-    /// <summary>One line for the host: the layer, its view distance and each polygon's value and colour.</summary>
+    /// <summary>One line for the host: the layer and each polygon's value and colour.</summary>
     public override string ToString()
     {
-        var poligonos = Poligonos.Select(p => $"{p.Valor:0.###}: {(p.Cor is { } c ? $"#{c.Alpha:X2}{c.Red:X2}{c.Green:X2}{c.Blue:X2}" : "sem cor")}");
-        return $"Layer {Identidade.Valor} {Tipo} (distância {DistanciaDeVisualizacao?.ToString("0.##") ?? "-"} m): [{string.Join(", ", poligonos)}]";
+        var cores = Poligonos.Select(p => $"{p.Valor:0.###}: {(p.Cor is { } c ? $"#{c.Alpha:X2}{c.Red:X2}{c.Green:X2}{c.Blue:X2}" : "sem cor")}");
+        return $"Layer {Identidade.Valor}: [{string.Join(", ", cores)}]";
     }
 }
 

@@ -2,19 +2,9 @@
 // lines and polygons in double precision).
 namespace Solribex.Mathematics.Model.Geometry.DoublePrecision;
 
-public readonly record struct Point2D
+public readonly record struct Point2D(double X, double Y)
 {
-    public Point2D(double x, double y)
-    {
-        X = x;
-        Y = y;
-    }
-
     public static Point2D Zero { get; } = new(0d, 0d);
-
-    public double X { get; }
-
-    public double Y { get; }
 
     public double Distance(Point2D other) => Math.Sqrt((X - other.X) * (X - other.X) + (Y - other.Y) * (Y - other.Y));
 }

@@ -1,8 +1,8 @@
 // Stand-in for the Solribex platform: replaces Solribex.Mathematics.Model.Drawing (colours, paints, colour ranges,
 // the legend-with-paint contract the map renderer colours geometry with).
-namespace Solribex.Mathematics.Model.Drawing;
-
 using Solribex.Mathematics.Model.Legends;
+
+namespace Solribex.Mathematics.Model.Drawing;
 
 /// <summary>An ARGB colour; components given as ints are clamped to 0..255.</summary>
 public readonly record struct Color

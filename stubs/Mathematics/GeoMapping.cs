@@ -1,7 +1,7 @@
 // Stand-in for the Solribex platform: replaces Solribex.Mathematics.Model.GeoMapping (the shapes a shapefile holds).
-namespace Solribex.Mathematics.Model.GeoMapping;
-
 using Solribex.Mathematics.Model.Geometry.DoublePrecision;
+
+namespace Solribex.Mathematics.Model.GeoMapping;
 
 /// <summary>The shapes read from a shapefile, one per record.</summary>
 public sealed class ShapeMap(IReadOnlyList<Shape> shapes)

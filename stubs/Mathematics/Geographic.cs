@@ -1,7 +1,5 @@
 // Stand-in for the Solribex platform: replaces Solribex.Mathematics.Model.Geographic (lat/lon points, polygons and
 // lines, metre offsets, and UTM relative to an origin point, projected through ProjNET on WGS 84).
-namespace Solribex.Mathematics.Model.Geographic;
-
 using System.Collections;
 using ProjNet.CoordinateSystems;
 using ProjNet.CoordinateSystems.Transformations;
@@ -9,44 +7,24 @@ using Solribex.Mathematics.Model.Dimensions.Length;
 using Solribex.Mathematics.Model.Dimensions.PlaneAngle;
 using Solribex.Mathematics.Model.Geometry.DoublePrecision;
 
+namespace Solribex.Mathematics.Model.Geographic;
+
 /// <summary>A WGS 84 position.</summary>
-public readonly record struct Position2D
+public readonly record struct Position2D(ArcDegree Latitude, ArcDegree Longitude)
 {
-    public Position2D(ArcDegree latitude, ArcDegree longitude)
-    {
-        Latitude = latitude;
-        Longitude = longitude;
-    }
-
-    public ArcDegree Latitude { get; }
-
-    public ArcDegree Longitude { get; }
-
     /// <summary>This position in metres east (X) and north (Y) of the zone's origin.</summary>
     public PositionUtm2D ToUtm(UtmZoneRelative zone) => zone.Project(this);
 }
 
 /// <summary>A planar position in metres (X east, Y north), e.g. a UTM offset or an antenna offset.</summary>
-public readonly record struct PositionUtm2D
+public readonly record struct PositionUtm2D(Metre X, Metre Y)
 {
-    public PositionUtm2D(Metre x, Metre y)
-    {
-        X = x;
-        Y = y;
-    }
-
     public static PositionUtm2D Zero { get; } = new(Metre.Zero, Metre.Zero);
-
-    public Metre X { get; }
-
-    public Metre Y { get; }
 
     public Point2D ToMetrePoint() => new(X.Value, Y.Value);
 }
 
-/// <summary>
-/// The UTM zone (WGS 84) holding an origin point, with coordinates taken relative to that point: the origin is (0, 0).
-/// </summary>
+/// <summary>The UTM zone (WGS 84) holding an origin point, with coordinates relative to that point: the origin is (0, 0).</summary>
 public sealed class UtmZoneRelative
 {
     private static readonly CoordinateTransformationFactory TransformationFactory = new();
@@ -59,7 +37,9 @@ public sealed class UtmZoneRelative
         var latitude = origin.Latitude.Value;
         var longitude = origin.Longitude.Value;
         if (double.IsNaN(latitude) || double.IsNaN(longitude) || Math.Abs(latitude) > 90)
+        {
             throw new ArgumentOutOfRangeException(nameof(origin), origin, "Not a WGS 84 position.");
+        }
         var normalized = longitude - 360 * Math.Floor((longitude + 180) / 360);
         var zone = Math.Min(60, (int)Math.Floor((normalized + 180) / 6) + 1);
         var utm = ProjectedCoordinateSystem.WGS84_UTM(zone, latitude >= 0);
@@ -75,22 +55,15 @@ public sealed class UtmZoneRelative
 }
 
 /// <summary>A closed WGS 84 outline (its vertices in order).</summary>
-public readonly struct GeoPolygon2D : IEnumerable<Position2D>
+public readonly struct GeoPolygon2D(Position2D[] points) : IEnumerable<Position2D>
 {
-    private readonly Position2D[] points;
-
-    public GeoPolygon2D(Position2D[] points)
-    {
-        this.points = points?.ToArray() ?? [];
-    }
+    private Position2D[] Points => points ?? [];
 
     public int Length => Points.Length;
 
-    private Position2D[] Points => points ?? [];
-
     public Position2D this[int index] => Points[index];
 
-    public PolygonUtm2D ToUtm(UtmZoneRelative zone) => new(Points.Select(zone.Project).ToArray());
+    public PolygonUtm2D ToUtm(UtmZoneRelative zone) => new([.. Points.Select(zone.Project)]);
 
     public IEnumerator<Position2D> GetEnumerator() => ((IEnumerable<Position2D>)Points).GetEnumerator();
 
@@ -98,15 +71,8 @@ public readonly struct GeoPolygon2D : IEnumerable<Position2D>
 }
 
 /// <summary>An open WGS 84 line (its vertices in order).</summary>
-public readonly struct GeoPolyLine2D : IEnumerable<Position2D>
+public readonly struct GeoPolyLine2D(Position2D[] points) : IEnumerable<Position2D>
 {
-    private readonly Position2D[] points;
-
-    public GeoPolyLine2D(Position2D[] points)
-    {
-        this.points = points?.ToArray() ?? [];
-    }
-
     public IEnumerator<Position2D> GetEnumerator() => ((IEnumerable<Position2D>)(points ?? [])).GetEnumerator();
 
     IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
@@ -122,5 +88,5 @@ public sealed class PolygonUtm2D
         this.points = points;
     }
 
-    public Polygon2D ToMetrePolygon() => new(new PolyLine2D(points.Select(p => p.ToMetrePoint()).ToArray()));
+    public Polygon2D ToMetrePolygon() => new(new PolyLine2D([.. points.Select(p => p.ToMetrePoint())]));
 }

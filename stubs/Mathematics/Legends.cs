@@ -1,8 +1,8 @@
 // Stand-in for the Solribex platform: replaces Solribex.Mathematics.Model.Legends (the legend contract, legend
 // entries and the fixed / colour-list legends the navigation screens give the device collections).
-namespace Solribex.Mathematics.Model.Legends;
-
 using Solribex.Mathematics.Model.Drawing;
+
+namespace Solribex.Mathematics.Model.Legends;
 
 /// <summary>Maps a value to its colour.</summary>
 public interface Legend
@@ -25,36 +25,22 @@ public sealed class LegendaFixa(Color color, Paint paint) : LegendWithPaint
 /// Spreads the colours evenly from <c>minValue</c> (first colour) to <c>maxValue</c> (last colour); a value takes the
 /// nearest colour, values outside the interval the colour of its end. With only the colours, value i takes colour i.
 /// </summary>
-public sealed class LegendaCustomColorStrategy : LegendWithPaint
+public sealed class LegendaCustomColorStrategy(Color[] colors, float minValue, float maxValue, float paintSize) : LegendWithPaint
 {
-    private readonly Color[] colors;
-    private readonly float minValue;
-    private readonly float maxValue;
-    private readonly float paintSize;
-
     public LegendaCustomColorStrategy(Color[] colors)
         : this(colors, 0, colors.Length - 1, 1)
     {
     }
 
-    public LegendaCustomColorStrategy(Color[] colors, float minValue, float maxValue, float paintSize)
-    {
-        ArgumentNullException.ThrowIfNull(colors);
-        if (colors.Length == 0)
-            throw new ArgumentException("A legend needs at least one colour.", nameof(colors));
-        this.colors = (Color[])colors.Clone();
-        this.minValue = minValue;
-        this.maxValue = maxValue;
-        this.paintSize = paintSize;
-    }
-
     public Color GetColor(float value)
     {
         if (maxValue <= minValue || float.IsNaN(value))
+        {
             return colors[0];
+        }
         var fraction = Math.Clamp((value - minValue) / (maxValue - minValue), 0f, 1f);
         return colors[(int)MathF.Round(fraction * (colors.Length - 1))];
     }
 
-    public Paint GetPaint(float value) => new(paintSize, GetColor(value), true);
+    public Paint GetPaint(float value) => new(paintSize, GetColor(value));
 }

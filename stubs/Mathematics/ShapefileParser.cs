@@ -1,14 +1,15 @@
 // Stand-in for the Solribex platform: replaces Solribex.Mathematics.Infraestrutura.Shapefile (reads a .shp + .dbf pair
 // through NetTopologySuite.IO.Esri.Shapefile).
-namespace Solribex.Mathematics.Infraestrutura.Shapefile;
-
 using NetTopologySuite.Geometries;
 using Solribex.Mathematics.Model.GeoMapping;
 using Solribex.Mathematics.Model.Geometry.DoublePrecision;
 
+namespace Solribex.Mathematics.Infraestrutura.Shapefile;
+
 public static class ShapefileParser
 {
-    /// <summary>Reads every record: polygons become <see cref="PolygonShape"/>, lines <see cref="PolyLineShape"/>; other kinds are skipped.</summary>
+    /// <summary>Reads every record (the reader gives multi-geometries): polygons become <see cref="PolygonShape"/>, lines
+    /// <see cref="PolyLineShape"/>; other kinds are skipped.</summary>
     public static ShapeMap ReadShapeFile(Stream shpStream, Stream dbfStream)
     {
         var shapes = new List<Shape>();
@@ -16,21 +17,14 @@ public static class ShapefileParser
         {
             switch (feature.Geometry)
             {
-                case Polygon polygon:
-                    shapes.Add(new PolygonShape([ToPolygon(polygon)]));
-                    break;
                 case MultiPolygon multiPolygon:
-                    shapes.Add(new PolygonShape(multiPolygon.Geometries.OfType<Polygon>().Select(ToPolygon).ToArray()));
-                    break;
-                case LineString line:
-                    shapes.Add(new PolyLineShape([ToPolyLine(line)]));
+                    shapes.Add(new PolygonShape([.. multiPolygon.Geometries.OfType<Polygon>().Select(ToPolygon)]));
                     break;
                 case MultiLineString multiLine:
-                    shapes.Add(new PolyLineShape(multiLine.Geometries.OfType<LineString>().Select(ToPolyLine).ToArray()));
+                    shapes.Add(new PolyLineShape([.. multiLine.Geometries.OfType<LineString>().Select(ToPolyLine)]));
                     break;
             }
         }
-
         return new ShapeMap(shapes);
     }
 

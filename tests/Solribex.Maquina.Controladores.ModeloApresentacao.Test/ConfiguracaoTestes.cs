@@ -213,7 +213,6 @@ public class ConfiguracaoTestes
 
         await ambiente.Executar(instalacao.BtnRelatorio);
         await ambiente.Executar(ambiente.Topo<ModeloApresentacaoGerenciamentoTrabalho>().ComandoSelecionar, "2");
-        var relatorio = ambiente.Topo<ModeloApresentacaoRelatorioVeiculo>();
-        await Ambiente.Esperar(() => relatorio.NomeDoTrabalho == "Milho");
+        await Ambiente.Esperar(() => ambiente.Navegacao.Topo is ModeloApresentacaoRelatorioVeiculo { NomeDoTrabalho: "Milho" });
     }
 }

@@ -1,17 +1,11 @@
 // Stand-in for the Solribex platform: replaces a device working on an application's job, with the layers of what it
 // recorded (Solribex.Maquina.Cadastro.DominioCapacidade.Mensagens.ModuloBase.DispositivosTrabalhandoPorAplicacao).
-using Solribex.Dominio.Mensagens.ModuloCapacidade.Dados;
-using Solribex.Maquina.Mensagens.ModuloCapacidade.TrabalhosPorAplicacao.Dados;
 using Solribex.Mathematics.Model.Drawing;
 
 namespace Solribex.Maquina.Cadastro.DominioCapacidade.Mensagens.ModuloBase.DispositivosTrabalhandoPorAplicacao;
 
-public sealed class DispositivoTrabalhandoPorAplicacao(IdentidadeDispositivo identidadeDispositivo, IdentidadeTrabalhoPorAplicacao identidadeTrabalhoPorAplicacao)
+public sealed class DispositivoTrabalhandoPorAplicacao
 {
-    public IdentidadeDispositivo IdentidadeDispositivo { get; } = identidadeDispositivo;
-
-    public IdentidadeTrabalhoPorAplicacao IdentidadeTrabalhoPorAplicacao { get; } = identidadeTrabalhoPorAplicacao;
-
     public ColecaoGeometria ColecaoApontamentoAlarme { get; } = new();
 
     public ColecaoGeometria ColecaoApontamentoAlarmeResumido { get; } = new();

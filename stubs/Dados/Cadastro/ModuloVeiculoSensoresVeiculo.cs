@@ -4,7 +4,4 @@ namespace Solribex.Maquina.Cadastro.DominioControlador.Mensagens.ModuloVeiculo.S
 
 public sealed class SensoresVeiculo
 {
-    private SensoresVeiculo()
-    {
-    }
 }

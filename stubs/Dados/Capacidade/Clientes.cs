@@ -7,8 +7,7 @@ namespace Solribex.Maquina.Mensagens.ModuloCapacidade.Clientes;
 
 public enum AvisosCliente
 {
-    Nenhum = 0,
-    ClienteNaoEncontrado,
+    ClienteNaoEncontrado = 1,
 }
 
 public sealed record ObterCliente(IdentidadeDispositivo IdentidadeDispositivo, IdentidadeCliente IdentidadeCliente)

@@ -8,7 +8,6 @@ public enum TipoEmpresa
     NaoInformado = 0,
     Produtor,
     PrestadorDeServico,
-    Revenda,
 }
 
 public sealed record Cliente(TipoEmpresa TipoEmpresa);

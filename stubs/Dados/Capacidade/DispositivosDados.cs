@@ -6,7 +6,7 @@ namespace Solribex.Maquina.Mensagens.ModuloCapacidade.Dispositivos.Dados;
 
 public sealed record NumeroSerieDoDispositivo(string NumeroSerie, IdentidadeCliente IdentidadeCliente);
 
-public sealed record Dispositivo(IdentidadeDispositivo Identidade, TipoLinguagem TipoLinguagem);
+public sealed record Dispositivo(TipoLinguagem TipoLinguagem);
 
 /// <summary>The language the device's user chose.</summary>
 public sealed record TipoLinguagem(TipoLinguagem.Tipo Linguagem)

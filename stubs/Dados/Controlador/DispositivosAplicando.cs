@@ -8,13 +8,12 @@ namespace Solribex.Maquina.Mensagens.ModuloControlador.DispositivosAplicando;
 
 public enum AvisosDispositivoAplicando
 {
-    Nenhum = 0,
-    DispositivoNaoEncontrado,
+    DispositivoNaoEncontrado = 1,
 }
 
 public sealed record IdentidadeDispositivoAplicando(IdentidadeDispositivo IdentidadeDispositivo, IdentidadeTipoAplicacao IdentidadeTipoAplicacao);
 
-public sealed record DispositivoAplicando(IdentidadeDispositivoAplicando Identidade);
+public sealed record DispositivoAplicando;
 
 public sealed record ObterOuInicializarDispositivoAplicando(IdentidadeDispositivo Solicitante, IdentidadeDispositivoAplicando Identidade)
     : IMensagem<Result<DispositivoAplicando, AvisosDispositivoAplicando>>;

@@ -20,9 +20,13 @@ public class DispositivoControlando(IdentidadeDispositivoControlando identidade,
     public ConfiguracaoSecao[] Secoes { get; } = secoes;
 }
 
-public sealed class ConfiguracaoSecao(LocalControlador localControlador, Metre largura)
+/// <summary>A section of the implement; the stand-in keeps its width only.</summary>
+public sealed class ConfiguracaoSecao
 {
-    public LocalControlador LocalControlador { get; } = localControlador;
+    public ConfiguracaoSecao(LocalControlador localControlador, Metre largura)
+    {
+        Largura = largura;
+    }
 
-    public Metre Largura { get; set; } = largura;
+    public Metre Largura { get; set; }
 }

@@ -7,9 +7,9 @@ using Solribex.Maquina.Mensagens.ModuloOperacao.ApontamentosAlarme.Dados;
 
 namespace Solribex.Maquina.Mensagens.ModuloOperacao.ApontamentosAlarme;
 
+/// <summary>The query never fails: its warning is always 0 (none).</summary>
 public enum AvisosApontamentoAlarme
 {
-    Nenhum = 0,
 }
 
 /// <summary>A page (skip <see cref="Inicio"/>, take <see cref="Quantidade"/>) of the job's alarm records, oldest first unless <see cref="Decrescente"/>.</summary>

@@ -7,9 +7,9 @@ using Solribex.Maquina.Mensagens.ModuloOperacao.ApontamentosAlarmeResumido.Dados
 
 namespace Solribex.Maquina.Mensagens.ModuloOperacao.ApontamentosAlarmeResumido;
 
+/// <summary>The query never fails: its warning is always 0 (none).</summary>
 public enum AvisosApontamentoAlarmeResumido
 {
-    Nenhum = 0,
 }
 
 /// <summary>A page (skip <see cref="Inicio"/>, take <see cref="Quantidade"/>) of the job's summarised alarm records, oldest first unless <see cref="Decrescente"/>.</summary>

@@ -7,9 +7,9 @@ using Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDeTrabalho.Dados;
 
 namespace Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDeTrabalho;
 
+/// <summary>The query never fails: its warning is always 0 (none).</summary>
 public enum AvisosSessaoDeTrabalho
 {
-    Nenhum = 0,
 }
 
 /// <summary>A page (skip <see cref="Inicio"/>, take <see cref="Quantidade"/>) of the job's work sessions, oldest first unless <see cref="Decrescente"/>.</summary>
