@@ -87,13 +87,13 @@ public class GpsTestes
     [Fact]
     public async Task FlightGear_UsaOEnderecoDeIpAddress()
     {
-        Environment.SetEnvironmentVariable("IpAddress", "10.0.0.7");
+        Environment.SetEnvironmentVariable("IpAddress", "127.0.0.2");
         try
         {
             var ambiente = new Ambiente(d => d.Aplicativo.TipoAntena = TipoSensorPosicao.SensoPosicaoFlightGearPreciso);
             await ambiente.Executar((await MenuGps(ambiente)).BtnInformacaoAntena);
 
-            Assert.Equal("10.0.0.7", Assert.Single(Simulados(ambiente)).Servidor);
+            Assert.Equal("127.0.0.2", Assert.Single(Simulados(ambiente)).Servidor);
         }
         finally
         {
