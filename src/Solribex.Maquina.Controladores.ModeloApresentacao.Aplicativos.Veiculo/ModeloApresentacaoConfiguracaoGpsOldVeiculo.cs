@@ -68,7 +68,7 @@ public class ModeloApresentacaoConfiguracaoGpsOldVeiculo : ModeloApresentacaoCon
 		{
 			return;
 		}
-		await SelecaoTipoSensorPosicao.SelecionarTipoSensorPosicao(DispositivoAplicativo, DispositivoAplicativo.Parametros.TipoAntena.Value, inicializar: false).WithSync();
+		await SelecaoTipoSensorPosicao.SelecionarTipoSensorPosicao(DispositivoAplicativo, DispositivoAplicativo.Parametros.TipoAntena ?? TipoSensorPosicao.Desligado, inicializar: false).WithSync();
 		DispositivoAplicativo.Parametros.Porta = base.PortaSerialSelecionada;
 		DispositivoAplicativo.Parametros.Baudrate = base.BaundrateSelecionado;
 		DispositivoAplicativo.Parametros.TipoAntena = base.TipoAntenaSelecionado;

@@ -74,6 +74,8 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo
                 case "Portuguese (Brazil)":
                 case "Português":
                 case "portugués (Brasil)":
+                case "Portugues":
+                case nameof(EnumIdioma.PortugucesBrasil):
                     DispositivoAplicativo.Parametros.Idioma = EnumIdioma.PortugucesBrasil;
                     cultura = new System.Globalization.CultureInfo("pt-BR");
                     break;
@@ -81,12 +83,16 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo
                 case "inglês (Estados Unidos)":
                 case "inglés (Estados Unidos)":
                 case "English (United States)":
+                case "Ingles":
+                case nameof(EnumIdioma.EnglishUnitedStates):
                     DispositivoAplicativo.Parametros.Idioma = EnumIdioma.EnglishUnitedStates;
                     cultura = new System.Globalization.CultureInfo("en-US");
                     break;
                 case "espanhol (Argentina)":
                 case "español (Argentina)":
                 case "Spanish (Argentina)":
+                case "Espanhol":
+                case nameof(EnumIdioma.SpanishArgentina):
                     DispositivoAplicativo.Parametros.Idioma = EnumIdioma.SpanishArgentina;
                     cultura = new System.Globalization.CultureInfo("es-AR");
                     break;

@@ -24,12 +24,13 @@ public enum Direcao
     Zero,
     Frente,
     Traz,
+    Realinhar,
 }
 
 /// <summary>Moves the guide lines of the job (left, right, to the centre, or back to zero).</summary>
 public sealed record RealinharLinhas(IdentidadeTrabalho IdentidadeTrabalho, Direcao Direcao) : IMensagem<AvisosControlador>;
 
-/// <summary>Moves the field's border of the job (front, back, left, right, to the centre).</summary>
+/// <summary>Moves the field's border of the job (front, back, left, right, to the centre), or realigns it.</summary>
 public sealed record RealinharBordadura(IdentidadeTrabalho IdentidadeTrabalho, Direcao Direcao) : IMensagem<AvisosControlador>;
 
 /// <summary>Starts a headland turn to the left or the right.</summary>

@@ -25,6 +25,7 @@ public sealed class ModeloAplicacaoControladorVeiculoGuia : ModeloAplicacaoContr
         ComandoRealinharBordaduraEsquerda = Comando(id => new RealinharBordadura(id, Direcao.Esquerda));
         ComandoRealinharBordaduraDireita = Comando(id => new RealinharBordadura(id, Direcao.Direita));
         ComandoRealinharBordaduraCentro = Comando(id => new RealinharBordadura(id, Direcao.Centro));
+        ComandoRealinharBordaduraRealinhar = Comando(id => new RealinharBordadura(id, Direcao.Realinhar));
         ComandoManobraEsquerda = Comando(id => new Manobrar(id, Direcao.Esquerda));
         ComandoManobraDireita = Comando(id => new Manobrar(id, Direcao.Direita));
         ComandoImportarBordadura = new SynchronizedCommand(parametro => parametro is GeoPolygon2D bordadura
@@ -59,6 +60,8 @@ public sealed class ModeloAplicacaoControladorVeiculoGuia : ModeloAplicacaoContr
     public ICommand ComandoRealinharBordaduraDireita { get; }
 
     public ICommand ComandoRealinharBordaduraCentro { get; }
+
+    public ICommand ComandoRealinharBordaduraRealinhar { get; }
 
     public ICommand ComandoManobraEsquerda { get; }
 

@@ -54,13 +54,13 @@ public class ConfiguracaoTestes
         Assert.Equal((3f, 20f), (registro.VelocidadeMinima, registro.VelocidadeMaxima));
     }
 
-    /// <summary>The rule of the value set last decides: minimum below maximum, and the minimum not negative / the maximum positive.</summary>
+    /// <summary>Minimum below maximum and not negative, whichever is set last; the maximum set last must also be positive.</summary>
     [Theory]
     [InlineData(-1f, null, false)]
     [InlineData(18f, null, false)]
     [InlineData(null, 2.5f, true)]
     [InlineData(-5f, 0f, false)]
-    [InlineData(-5f, 1f, true)]
+    [InlineData(-5f, 1f, false)]
     public async Task Velocidades_RegrasDeSalvar(float? minima, float? maxima, bool habilitado)
     {
         var ambiente = new Ambiente();
@@ -143,12 +143,14 @@ public class ConfiguracaoTestes
         Assert.True(barra.IsSalvarEnabled);
         barra.DistanciaDeRealinhamento = 0;
         Assert.False(barra.IsSalvarEnabled);
+        barra.DistanciaEntrePontosBarraDeLuz = 1; // the other is still zero
+        Assert.False(barra.IsSalvarEnabled);
         barra.DistanciaDeRealinhamento = 3;
         Assert.True(barra.IsSalvarEnabled);
 
         await ambiente.Executar(barra.ComandoSalvar);
         var registro = ambiente.Dados.DispositivosControlando.Single(d => d.Tipo == 2);
-        Assert.Equal((0.75f, 3f), (registro.DistanciaEntrePontosBarraDeLuz, registro.DistanciaDeRealinhamento));
+        Assert.Equal((1f, 3f), (registro.DistanciaEntrePontosBarraDeLuz, registro.DistanciaDeRealinhamento));
         Assert.False(barra.IsSalvarEnabled);
 
         barra.DistanciaDeRealinhamento = 4;

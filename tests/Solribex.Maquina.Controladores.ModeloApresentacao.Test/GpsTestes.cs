@@ -1,10 +1,14 @@
 using Solribex.Maquina.Apresentacao.ModeloApresentacao.GerenciarGps;
 using Solribex.Maquina.Apresentacao.ModeloApresentacaoAplicativos.ConfiguracaoAplicativo;
 using Solribex.Maquina.Cadastro.DominioCapacidade.Mensagens.ModuloBase.Aplicativos;
+using Solribex.Maquina.Cadastro.DominioCapacidade.Mensagens.ModuloVeiculo.Aplicativos;
+using Solribex.Maquina.Cadastro.DominioCapacidade.Mensagens.ModuloVeiculo.DispositivoAplicativos;
 using Solribex.Maquina.Cadastro.DominioControlador.Mensagens.ModuloBase.TiposAplicacao;
 using Solribex.Maquina.Controladores.ModeloAplicacao.Veiculo.ModeloAplicacaoControlador.VeiculoGuia;
 using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo;
 using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.Configuracao.GPS;
+using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.InicializacaoDados;
+using Solribex.Maquina.Mensagens.ModuloCapacidade.DispositivosAplicativo;
 using Solribex.Maquina.Embarcado.Componentes.Mensagens.ModuloBasico.SensoresPosicao.Dados;
 using Solribex.Maquina.Mensagens.ModuloCapacidade.Aplicativos.Dados;
 using Solribex.Maquina.Mensagens.ModuloControlador.TiposControlador.Dados;
@@ -62,6 +66,25 @@ public class GpsTestes
         Assert.Same(menu, ambiente.Navegacao.Topo);
     }
 
+    /// <summary>A sensor goes off as it came on, the plain ones too, also with no baud rate saved.</summary>
+    [Theory]
+    [InlineData(TipoSensorPosicao.SensoPosicaoSimuladoPreciso, ModuloSensorSimulado.Arquivo, false)]
+    [InlineData(TipoSensorPosicao.SensoPosicaoFlightGearPreciso, ModuloSensorSimulado.FlightGear, false)]
+    [InlineData(TipoSensorPosicao.SensoPosicaoTCPNMEAPreciso, ModuloSensorSimulado.Serial, false)]
+    [InlineData(TipoSensorPosicao.SensoPosicaoTCPNMEAPreciso, ModuloSensorSimulado.Serial, true)]
+    public async Task SelecaoSensor_DesligaOQueLigou(TipoSensorPosicao tipo, ModuloSensorSimulado modulo, bool preciso)
+    {
+        var ambiente = new Ambiente(d => (d.Aplicativo.TipoAntena, d.Aplicativo.Baudrate) = (tipo, null));
+        var selecao = ambiente.Resolver<SelecaoTipoSensorPosicao>();
+        var identidade = new Dominio.Mensagens.ModuloCapacidade.Dados.IdentidadeDispositivo(1);
+        (await RepositorioDispositivoAplicativoVeiculo.ObterOuInicializar(ambiente.Bus, identidade, identidade)).TryGetValue(out var dispositivo, out _);
+
+        await selecao.SelecionarTipoSensorPosicao(dispositivo, tipo, true, preciso);
+        Assert.Equal((modulo, preciso), (Assert.Single(Simulados(ambiente)).Modulo, Simulados(ambiente)[0].Preciso));
+        await selecao.SelecionarTipoSensorPosicao(dispositivo, tipo, false, preciso);
+        Assert.Empty(Simulados(ambiente));
+    }
+
     [Fact]
     public async Task MenuGps_TelasDaPlataforma_DesligadoNaoLiga_SemTipoNaoAbre()
     {
@@ -101,11 +124,11 @@ public class GpsTestes
         }
     }
 
-    /// <summary>Over the navigation screen: loads the saved port, antenna and baud rate (defaults when unset); answering "n" changes nothing.</summary>
+    /// <summary>Over the navigation screen: loads the saved port, antenna and baud rate (defaults when unset); answering "n" changes nothing; "s" with no antenna type saved reaches the save.</summary>
     [Fact]
     public async Task GpsOld_CarregaEAoNaoResponderMantem()
     {
-        var ambiente = new Ambiente(d => (d.Aplicativo.TipoAntena, d.Aplicativo.Baudrate) = (null, null), respostas: "n\n");
+        var ambiente = new Ambiente(d => (d.Aplicativo.TipoAntena, d.Aplicativo.Baudrate) = (null, null), respostas: "n\ns\n");
         _ = ambiente.Resolver<AplicativoVeiculoStartup>().Iniciar(CancellationToken.None);
         await Ambiente.Esperar(() => ambiente.Navegacao.Topo is ModeloApresentacaoTelaInicialVeiculo { NomeDoTrabalho: not null });
         await ambiente.Executar(ambiente.Topo<ModeloApresentacaoTelaInicialVeiculo>().BtnNavegacao);
@@ -122,5 +145,11 @@ public class GpsTestes
         Assert.Equal((null, null), (ambiente.Dados.Aplicativo.TipoAntena, ambiente.Dados.Aplicativo.Baudrate));
         Assert.Empty(Simulados(ambiente));
         Assert.Same(gps, ambiente.Navegacao.Topo);
+
+        // Answered "s" with no antenna type saved: nothing to stop; a refused save shows its error.
+        ambiente.Bus.RegisterHandler<AlterarDispositivoAplicativo<ParametrosAplicativoVeiculo>, AvisosDispositivoAplicativo>(
+            (_, _) => Task.FromResult(AvisosDispositivoAplicativo.DispositivoNaoEncontrado));
+        await ambiente.Executar(gps.ComandoAlterarSensorPreciso);
+        Assert.Contains("Erro ao gravar informações", ambiente.Saida.ToString());
     }
 }

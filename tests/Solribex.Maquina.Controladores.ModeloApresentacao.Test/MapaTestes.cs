@@ -63,6 +63,26 @@ public class MapaTestes
     }
 
     [Fact]
+    public async Task MapaTrabalho_SemContorno_EnquadraAsTelemetrias()
+    {
+        // The first telemetry point, the origin, is the westernmost and northernmost: two bounds are 0.
+        var (_, mapa) = await MapaTrabalho(new Ambiente(d => d.Trabalhos[0].Contorno = null));
+
+        var vista = mapa.VistaAerea;
+        Assert.All(mapa.Layers[0].Poligonos.SelectMany(p => p.Poligono.PolyLine2D.Points),
+            p => Assert.True(p.X > vista.MinX && p.X < vista.MaxX && p.Y > vista.MinY && p.Y < vista.MaxY));
+    }
+
+    [Fact]
+    public async Task MapaTrabalho_ContornoLonge_EnquadradoNoReferencialDasTelemetrias()
+    {
+        // The contour 0.01° (≈ 1.1 km) north of the telemetry: the view reaches up to it.
+        var (_, mapa) = await MapaTrabalho(new Ambiente(d => d.Trabalhos[0].Contorno = [.. d.Trabalhos[0].Contorno.Select(p => new[] { p[0] + 0.01, p[1] })]));
+
+        Assert.InRange(mapa.VistaAerea.MaxY, 1100, 1300);
+    }
+
+    [Fact]
     public async Task MapaTrabalho_LegendaComDeMaiorQueAte_DaErroEMantemCores()
     {
         var ambiente = new Ambiente();
@@ -127,6 +147,7 @@ public class MapaTestes
         await ambiente.Executar(tela.ComandoRealinharEsquerda);
         await ambiente.Executar(tela.ComandoRealinharBordaduraFrente);
         await ambiente.Executar(tela.ComandoManobraDireita);
+        await ambiente.Executar(tela.ComandoRealinharBordaduraRealinhar);
 
         await Carregar(ambiente, tela, "borda.shp", "borda.dbf");
         Assert.True(tela.CarregarShapeImportadoBoolean);
@@ -136,13 +157,13 @@ public class MapaTestes
 
         var comandos = ambiente.Dados.ComandosControlador;
         Assert.Equal(
-            [("RealinharLinhas", "Esquerda"), ("RealinharBordadura", "Frente"), ("Manobrar", "Direita"), ("ImportarBordadura", null), ("ImportarLinhas", null)],
+            [("RealinharLinhas", "Esquerda"), ("RealinharBordadura", "Frente"), ("Manobrar", "Direita"), ("RealinharBordadura", "Realinhar"), ("ImportarBordadura", null), ("ImportarLinhas", null)],
             comandos.Select(c => (c.Comando, c.Direcao)));
         Assert.All(comandos, c => Assert.Equal(1, c.Trabalho));
-        var borda = Assert.Single(comandos[3].Geometria);
+        var borda = Assert.Single(comandos[4].Geometria);
         Assert.Equal([-23.5, -47.5], borda[0]); // [latitude, longitude]
         Assert.Equal(5, borda.Length);
-        Assert.Equal(2, comandos[4].Geometria.Length);
+        Assert.Equal(2, comandos[5].Geometria.Length);
         Assert.Equal(("", "", false), (tela.NomeShpFile, tela.NomeDbfFile, tela.CarregarShapeImportadoBoolean));
         Directory.Delete(pasta, true);
     }

@@ -70,6 +70,10 @@ public class PaineisTestes
         await Task.Delay(1100);
         controlador.Indicadores.TempoParado = 70;
         Assert.Equal(("75.00%", "7.50%", "17.50%"), (relatorio.TrabalhadoPorcentagem, relatorio.EnTransladoPorcentagem, relatorio.ParadoPorcentagem));
+        (controlador.Indicadores.TempoTrabalhando, controlador.Indicadores.TempoTranslado) = (0, 0);
+        await Task.Delay(1100);
+        controlador.Indicadores.TempoParado = 0; // no time at all
+        Assert.Equal(("0.00%", "0.00%", "0.00%"), (relatorio.TrabalhadoPorcentagem, relatorio.EnTransladoPorcentagem, relatorio.ParadoPorcentagem));
         await ambiente.Navegacao.PopAsync();
 
         Assert.True((await ambiente.Abrir<ModeloApresentacaoBarraDireitaGuia2D>()).CheckTerminarCurva());

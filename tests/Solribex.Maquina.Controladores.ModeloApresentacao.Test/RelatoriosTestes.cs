@@ -124,4 +124,16 @@ public class RelatoriosTestes
         Assert.Equal((14f, 7f), (i.VelocidadeMaxima, i.VelocidadeMedia));
         Assert.Equal(("70.00%", "10.00%", "20.00%"), (relatorio.TrabalhadoPorcentagem, relatorio.EmTransladoPorcentagem, relatorio.ParadoPorcentagem));
     }
+
+    [Fact]
+    public async Task Indicadores_SemSessoesDeTrabalho_ZeroPorcento()
+    {
+        var ambiente = new Ambiente(dados => dados.SessoesDeTrabalho.Clear());
+        await ambiente.Executar((await MenuRelatorios(ambiente)).BtnIndicadores);
+
+        var relatorio = ambiente.Topo<ModeloApresentacaoRelatorioVeiculo>();
+        await Ambiente.Esperar(() => relatorio.ParadoPorcentagem != string.Empty);
+
+        Assert.Equal(("0.00%", "0.00%", "0.00%"), (relatorio.TrabalhadoPorcentagem, relatorio.EmTransladoPorcentagem, relatorio.ParadoPorcentagem));
+    }
 }

@@ -7,6 +7,8 @@ using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.Inic
 using Solribex.Maquina.Embarcado.Componentes.Mensagens.ModuloBasico.SensoresPosicao.Dados;
 using Solribex.Maquina.Mensagens.ModuloCapacidade.Aplicativos.Dados;
 using Solribex.Maquina.Mensagens.ModuloCapacidade.Clientes.Dados;
+using Solribex.Maquina.Mensagens.ModuloCapacidade.Dispositivos;
+using Solribex.Maquina.Mensagens.ModuloCapacidade.Dispositivos.Dados;
 using Solribex.Maquina.Mensagens.ModuloControlador.TiposControlador.Dados;
 using Solribex.Plataforma;
 
@@ -28,6 +30,29 @@ public class ServicosTestes
 
         Assert.Equal((new IdentidadeDispositivo(1), TipoEmpresa.PrestadorDeServico), (informacoes.Identidade, informacoes.TipoEmpresa));
         Assert.Same(informacoes, ambiente.Resolver<ServicoInformacaoDispositivo>().InformacoeDispositivo);
+    }
+
+    [Fact]
+    public void InformacoesDispositivo_SenhaDaConfiguracao()
+    {
+        Environment.SetEnvironmentVariable("SenhaDispositivo", "segredo");
+        try
+        {
+            var ambiente = new Ambiente();
+            string senha = null;
+            ambiente.Bus.RegisterHandler<ObterInformacoesDispositivoPorNumeroSerie, Result<InformacoesDispositivo, AvisosDispositivo>>((m, _) =>
+            {
+                senha = m.Senha;
+                return Task.FromResult<Result<InformacoesDispositivo, AvisosDispositivo>>(AvisosDispositivo.DispositivoNaoEncontrado);
+            });
+
+            Assert.Null(ambiente.Resolver<ServicoInformacaoDispositivo>().InformacoeDispositivo.Identidade);
+            Assert.Equal("segredo", senha);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("SenhaDispositivo", null);
+        }
     }
 
     [Theory]
@@ -80,7 +105,7 @@ public class ServicosTestes
         await comunicacao.LigarSensorPosicaoAnalogicoPorCompleto(new IdentidadeDispositivo(1), true);
         await iniciado.Task.WaitAsync(TimeSpan.FromSeconds(5));
 
-        Assert.Equal("dev/ttyHSL0", comunicacao.PortaSelecionada);
+        Assert.Equal("/dev/ttyHSL0", comunicacao.PortaSelecionada);
         Assert.Equal([11, 12, 13], comunicacao.SensoresAnalogicos.Select(s => s.Valor));
         Assert.Equal((11, 12, 13), (comunicacao.EntradaAnalogicaEixoX.Identidade.Valor, comunicacao.EntradaAnalogicaEixoY.Identidade.Valor, comunicacao.EntradaAnalogicaEixoZ.Identidade.Valor));
         Assert.True(comunicacao.PosicaoConectado);

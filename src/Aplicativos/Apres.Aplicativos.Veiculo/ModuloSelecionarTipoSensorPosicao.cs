@@ -290,7 +290,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
                 avisosComponenteSimulado =
                     await bus.Send(new AlterarSensorPosicaoSerial(identidadeDispositivo,
                         true,
-                        dispositivoAplicativo.Parametros.Porta ?? "dev/ttyHSL1",
+                        dispositivoAplicativo.Parametros.Porta ?? "/dev/ttyHSL1",
                         dispositivoAplicativo.Parametros.Baudrate ?? 115200,
                         true,
                         dispositivoAplicativo.Parametros.TipoAntena ?? TipoSensorPosicao.SensoPosicaoUDPVWReduzidoPreciso));
@@ -300,7 +300,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
                 avisosComponenteSimulado =
                     await bus.Send(new AlterarSensorPosicaoSerial(identidadeDispositivo,
                         true,
-                        "dev/ttyHSL1",
+                        "/dev/ttyHSL1",
                         115200,
                         true,
                         TipoSensorPosicao.SensoPosicaoUDPVWReduzidoPreciso));
@@ -315,7 +315,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
                 var avisosComponenteSimulado =
                     await bus.Send(new AlterarSensorPosicaoSerial(dispositivoAplicativo.Identidade.IdentidadeDispositivo,
                         true,
-                        dispositivoAplicativo.Parametros.Porta ?? "dev/ttyHSL1",
+                        dispositivoAplicativo.Parametros.Porta ?? "/dev/ttyHSL1",
                         dispositivoAplicativo.Parametros.Baudrate ?? 115200,
                         true,
                         dispositivoAplicativo.Parametros.TipoAntena ?? TipoSensorPosicao.SensoPosicaoUDPVWReduzidoPreciso));
@@ -340,7 +340,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
                 avisosComponenteSimulado =
                     await bus.Send(new AlterarSensorPosicaoPrecisoSerial(identidadeDispositivo,
                         true,
-                        dispositivoAplicativo.Parametros.Porta ?? "dev/ttyHSL1",
+                        dispositivoAplicativo.Parametros.Porta ?? "/dev/ttyHSL1",
                         dispositivoAplicativo.Parametros.Baudrate ?? 115200,
                         true,
                         dispositivoAplicativo.Parametros.TipoAntena ?? TipoSensorPosicao.SensoPosicaoUDPVWReduzidoPreciso));
@@ -350,7 +350,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
                 avisosComponenteSimulado =
                     await bus.Send(new AlterarSensorPosicaoPrecisoSerial(identidadeDispositivo,
                         true,
-                        "dev/ttyHSL1",
+                        "/dev/ttyHSL1",
                         115200,
                         true,
                         TipoSensorPosicao.SensoPosicaoUDPVWReduzidoPreciso));
@@ -374,7 +374,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
         {
             Solribex.Validation.Requires.NotNull(identidadeDispositivo, nameof(identidadeDispositivo));
             var avisoSimulador =
-                await bus.Send(new AlterarSensorPosicaoPrecisoArquivo(identidadeDispositivo, 100, string.Empty));
+                await bus.Send(new AlterarSensorPosicaoArquivo(identidadeDispositivo, 100, string.Empty));
             if (avisoSimulador != AvisosComponenteSimulado.Sucesso)
             {
                 await messageDialog.ShowAsync(LanguageResourcesVeiculo4.ErroIniciarSimuladorSensoPosicao, null);
@@ -394,7 +394,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
         {
             Solribex.Validation.Requires.NotNull(identidadeDispositivo, nameof(identidadeDispositivo));
             var avisoSimulador =
-                   await bus.Send(new AlterarSensorPosicaoPrecisoFligthGear(identidadeDispositivo, true, serverIp: this.serverIp));
+                   await bus.Send(new AlterarSensorPosicaoFligthGear(identidadeDispositivo, true, this.serverIp, false));
             if (avisoSimulador != AvisosComponenteSimulado.Sucesso)
             {
                 await messageDialog.ShowAsync(LanguageResourcesVeiculo4.ErroIniciarSimuladorSensorPosicaoFlightGear, null);
@@ -416,10 +416,10 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
             var avisosComponenteSimulado =
                     await bus.Send(new AlterarSensorPosicaoSerial(dispositivoAplicativo.Identidade.IdentidadeDispositivo,
                         false,
-                        dispositivoAplicativo.Parametros.Porta ?? "dev/ttyHSL1",
-                        dispositivoAplicativo.Parametros.Baudrate.Value,
+                        dispositivoAplicativo.Parametros.Porta ?? "/dev/ttyHSL1",
+                        dispositivoAplicativo.Parametros.Baudrate ?? 115200,
                         true,
-                        dispositivoAplicativo.Parametros.TipoAntena.Value));
+                        dispositivoAplicativo.Parametros.TipoAntena ?? TipoSensorPosicao.SensoPosicaoUDPVWReduzidoPreciso));
         }
 
         private async Task FinalizarSetupPortaSerialVeiculo(Dominio.Mensagens.ModuloCapacidade.Dados.IdentidadeDispositivo identidadeDispositivo)
@@ -431,17 +431,17 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
                var avisosComponenteSimulado =
                    await bus.Send(new AlterarSensorPosicaoSerial(identidadeDispositivo,
                        false,
-                       dispositivoAplicativo.Parametros.Porta ?? "dev/ttyHSL1",
-                       dispositivoAplicativo.Parametros.Baudrate.Value,
+                       dispositivoAplicativo.Parametros.Porta ?? "/dev/ttyHSL1",
+                       dispositivoAplicativo.Parametros.Baudrate ?? 115200,
                        true,
-                       dispositivoAplicativo.Parametros.TipoAntena.Value));
+                       dispositivoAplicativo.Parametros.TipoAntena ?? TipoSensorPosicao.SensoPosicaoUDPVWReduzidoPreciso));
            }
            else
            {
                var avisosComponenteSimulado =
                    await bus.Send(new AlterarSensorPosicaoSerial(identidadeDispositivo,
                        false,
-                        "dev/ttyHSL1",
+                        "/dev/ttyHSL1",
                         0,
                         false,
                         TipoSensorPosicao.Desligado));
@@ -457,16 +457,16 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
                 var avisosComponenteSimulado =
                     await bus.Send(new AlterarSensorPosicaoPrecisoSerial(identidadeDispositivo,
                         false,
-                        dispositivoAplicativo.Parametros.Porta ?? "dev/ttyHSL1",
-                        dispositivoAplicativo.Parametros.Baudrate.Value,
+                        dispositivoAplicativo.Parametros.Porta ?? "/dev/ttyHSL1",
+                        dispositivoAplicativo.Parametros.Baudrate ?? 115200,
                         true,
-                        dispositivoAplicativo.Parametros.TipoAntena.Value));
+                        dispositivoAplicativo.Parametros.TipoAntena ?? TipoSensorPosicao.SensoPosicaoUDPVWReduzidoPreciso));
             } else
             {
                 var avisosComponenteSimulado =
                     await bus.Send(new AlterarSensorPosicaoPrecisoSerial(identidadeDispositivo,
                         false,
-                        "dev/ttyHSL1",
+                        "/dev/ttyHSL1",
                         0,
                         false,
                         TipoSensorPosicao.Desligado));

@@ -58,12 +58,12 @@ public class ModeloApresentacaoConfiguracaoVeiculoVeiculo : PresentationModelBas
         var consulta = await RepositorioDispositivoControlandoVeiculo.Obter(bus, sessaoDoDispositivo.Identidade.IdentidadeDispositivo, sessaoDoDispositivo.Identidade.IdentidadeDispositivo, IdentidadeTipoControladorVeiculo.Padrao);
         if (!consulta.TryGetValue(out var dispositivoControlando, out var avisoControlando))
         {
-            var consultaDispositivoAplicando = await RepositorioDispositivoAplicandoVeiculo.ObterOuInicializar(bus, sessaoDoDispositivo.Identidade.IdentidadeDispositivo, sessaoDoDispositivo.Identidade.IdentidadeDispositivo).NoSync();
+            var consultaDispositivoAplicando = await RepositorioDispositivoAplicandoVeiculo.ObterOuInicializar(bus, sessaoDoDispositivo.Identidade.IdentidadeDispositivo, sessaoDoDispositivo.Identidade.IdentidadeDispositivo).WithSync();
             if (!consultaDispositivoAplicando.TryGetValue(out var dispositivoAplicando, out var avisoAplicando))
             {
                 return;
             }
-            consulta = await RepositorioDispositivoControlandoVeiculo.ObterOuInicializar(bus, sessaoDoDispositivo.Identidade.IdentidadeDispositivo, sessaoDoDispositivo.Identidade.IdentidadeDispositivo, IdentidadeTipoControladorVeiculo.Padrao, new Length.Metre[] { new Length.Metre(3d), new Length.Metre(3d), new Length.Metre(3d), new Length.Metre(3d) }).NoSync();
+            consulta = await RepositorioDispositivoControlandoVeiculo.ObterOuInicializar(bus, sessaoDoDispositivo.Identidade.IdentidadeDispositivo, sessaoDoDispositivo.Identidade.IdentidadeDispositivo, IdentidadeTipoControladorVeiculo.Padrao, new Length.Metre[] { new Length.Metre(3d), new Length.Metre(3d), new Length.Metre(3d), new Length.Metre(3d) }).WithSync();
             if (!consulta.TryGetValue(out dispositivoControlando, out avisoControlando))
             {
                 return;
@@ -89,7 +89,7 @@ public class ModeloApresentacaoConfiguracaoVeiculoVeiculo : PresentationModelBas
 
     private void OnVelocidadeMaximaChanged()
     {
-        IsSaveEnabled = VelocidadeMinima < VelocidadeMaxima && VelocidadeMaxima > 0;
+        IsSaveEnabled = VelocidadeMinima < VelocidadeMaxima && VelocidadeMaxima > 0 && VelocidadeMinima >= 0;
     }
     
     private async Task Voltar()

@@ -42,10 +42,10 @@ public class ModeloApresentacaoVeiculoGuia2D : ModeloApresentacaoConfiguracaoVei
     }
 
     /// <inheritdoc/>
-    protected override Task OnRunStarting(SessaoDoDispositivo input)
+    protected override async Task OnRunStarting(SessaoDoDispositivo input)
     {
-        _ = base.OnRunStarting(input);
-        return this.NavegarParaNavegacaoHarvester();
+        await base.OnRunStarting(input).WithSync();
+        await this.NavegarParaNavegacaoHarvester().WithSync();
     }
 
     private async Task NavegarParaNavegacaoHarvester()

@@ -10,6 +10,8 @@ public partial class ModeloApresentacaoRelatorioVeiculo
     private void GerarPorcentagem()
     {
         var totalTime = (Indicadores.TempoTranslado ?? 0) + (Indicadores.TempoTrabalhando ?? 0) + (Indicadores.TempoParado ?? 0);
+        if (totalTime == 0)
+            totalTime = 1; // sem tempo registrado: 0% em cada
         var emTransladoPorcentagem = ((Indicadores.TempoTranslado ?? 0) * 100) / totalTime;
         var trabalhadoPorcentagem = ((Indicadores.TempoTrabalhando ?? 0) * 100) / totalTime;
         var paradoPorcentagem = ((Indicadores.TempoParado ?? 0) * 100) / totalTime;

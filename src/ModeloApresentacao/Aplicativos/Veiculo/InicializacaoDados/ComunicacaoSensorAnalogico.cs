@@ -92,7 +92,7 @@ public class ComunicacaoSensorAnalogico : IDisposable
         foreach (var p in listaPortas)
             Portas.Add(p);
 
-        PortaSelecionada = "dev/ttyHSL0";
+        PortaSelecionada = "/dev/ttyHSL0";
         return Task.CompletedTask;
     }
 

@@ -98,6 +98,8 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
 
             timeIndicador = now;
             var totalTime = (ModeloAplicacaoControladorVeiculoGuia.Indicadores.TempoTranslado ?? 0) + (ModeloAplicacaoControladorVeiculoGuia.Indicadores.TempoTrabalhando ?? 0) + (ModeloAplicacaoControladorVeiculoGuia.Indicadores.TempoParado ?? 0);
+            if(totalTime == 0)
+                totalTime = 1; // sem tempo registrado: 0% em cada
             var EnTransladoPorcentagem = ((ModeloAplicacaoControladorVeiculoGuia.Indicadores.TempoTranslado ?? 0) * 100) / totalTime;
             var TrabalhadoPorcentagem = ((ModeloAplicacaoControladorVeiculoGuia.Indicadores.TempoTrabalhando ?? 0) * 100) / totalTime;
             var paradoPorcentagem = ((ModeloAplicacaoControladorVeiculoGuia.Indicadores.TempoParado ?? 0) * 100) / totalTime;

@@ -130,7 +130,7 @@ public class ModeloApresentacaoConfiguracaoBarraDeLuzVeiculo
             var consultaDispositivoAplicando = await RepositorioDispositivoAplicandoVeiculo.ObterOuInicializar(this.bus,
                 this.sessaoDoDispositivo.Identidade.IdentidadeDispositivo,
                 this.sessaoDoDispositivo.Identidade.IdentidadeDispositivo)
-                .NoSync();
+                .WithSync();
 
             if (!consultaDispositivoAplicando.TryGetValue(out var _, out var aviso2))
             {
@@ -142,7 +142,7 @@ public class ModeloApresentacaoConfiguracaoBarraDeLuzVeiculo
                     sessaoDoDispositivo.Identidade.IdentidadeDispositivo,
                     IdentidadeTipoControladorVeiculo.BarraDeLuzVeiculo,
                     new Metre[] { new Metre(3d), new Metre(3d), new Metre(3d), new Metre(3d) })
-                .NoSync();
+                .WithSync();
 
             if (!consulta.TryGetValue(out dispositivoControlando, out by))
             {
@@ -200,11 +200,11 @@ public class ModeloApresentacaoConfiguracaoBarraDeLuzVeiculo
 
     private void OnDistanciaEntrePontosBarraDeLuzChanged()
     {
-        this.IsSalvarEnabled = DistanciaEntrePontosBarraDeLuz > 0;
+        this.IsSalvarEnabled = DistanciaEntrePontosBarraDeLuz > 0 && DistanciaDeRealinhamento > 0;
     }
     
     private void OnDistanciaDeRealinhamentoChanged()
     {
-        this.IsSalvarEnabled = DistanciaDeRealinhamento > 0;
+        this.IsSalvarEnabled = DistanciaDeRealinhamento > 0 && DistanciaEntrePontosBarraDeLuz > 0;
     }
 }

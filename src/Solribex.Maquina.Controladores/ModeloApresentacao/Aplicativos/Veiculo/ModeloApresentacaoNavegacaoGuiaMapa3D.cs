@@ -486,6 +486,8 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
 
             while (true)
             {
+                if (!stopWatchOcultarMenu.IsRunning) // o menu foi fechado antes
+                    break;
 
                 if (!(stopWatchOcultarMenu.Elapsed.Seconds > CloseMenuInSeconds))
                     continue;
@@ -551,7 +553,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
 
         private void FuncaoRealinharBordaduraRealinhar()
         {
-            ModeloAplicacaoControladorVeiculoGuia.ComandoRealinharBordaduraCentro.Execute(null);
+            ModeloAplicacaoControladorVeiculoGuia.ComandoRealinharBordaduraRealinhar.Execute(null);
             stopWatchOcultarMenu.Restart();
         }
 

@@ -35,7 +35,7 @@ public class ServicoInformacaoDispositivo
 			}
 
 			IdentidadeCliente idCliente = numeroSerieDispositivo.IdentidadeCliente ?? new IdentidadeCliente(1);
-			var obterDispositivoResult = await bus.Send(new ObterInformacoesDispositivoPorNumeroSerie(idCliente, numeroSerieDispositivo.NumeroSerie!, "senha")).WithSync();
+			var obterDispositivoResult = await bus.Send(new ObterInformacoesDispositivoPorNumeroSerie(idCliente, numeroSerieDispositivo.NumeroSerie!, Environment.GetEnvironmentVariable("SenhaDispositivo") ?? string.Empty)).WithSync();
 			if (!obterDispositivoResult.TryGetValue(out informacaoDispotivo, out AvisosDispositivo avisoDispositivo) || avisoDispositivo != 0)
 			{
 				return null;

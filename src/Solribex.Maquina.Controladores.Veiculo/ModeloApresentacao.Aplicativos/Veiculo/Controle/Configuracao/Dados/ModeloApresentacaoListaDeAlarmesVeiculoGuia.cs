@@ -367,9 +367,9 @@ public class ModeloApresentacaoListaDeAlarmesVeiculoGuia :
 
 	private async Task FuncaoEventoApontamentoAlarmeAlterada(ApontamentoAlarmeAlterada<SensoresVeiculo> notification, CancellationToken cancellationToken)
 	{
-		listTodasAlarmes.Insert(0, new AlarmData(notification.ApontamentoAlarme.Identidade.IdentidadeAlarme, notification.ApontamentoAlarme.Identidade.DataHora.ToDateTime(), false));
-
 		await ContextSwitcher.SwitchTo(this.synchronizationContext);
+
+		listTodasAlarmes.Insert(0, new AlarmData(notification.ApontamentoAlarme.Identidade.IdentidadeAlarme, notification.ApontamentoAlarme.Identidade.DataHora.ToDateTime(), false));
 
 		if (!this.TiposDeAlarme.Contains(this.listTodasAlarmes[0].Name))
 			this.TiposDeAlarme.Add(this.listTodasAlarmes[0].Name);
@@ -379,9 +379,9 @@ public class ModeloApresentacaoListaDeAlarmesVeiculoGuia :
 
 	private async Task FuncaoEventoApontamentoAlarmeResumidoAlterada(ApontamentoAlarmeResumidoAlterada<SensoresVeiculo> notification, CancellationToken cancellationToken)
 	{
-		listTodasAlarmes.Insert(0, new AlarmData(notification.ApontamentoAlarmeResumido.Identidade.IdentidadeAlarme, notification.ApontamentoAlarmeResumido.Identidade.DataHora.ToDateTime(), false));
-
 		await ContextSwitcher.SwitchTo(this.synchronizationContext);
+
+		listTodasAlarmes.Insert(0, new AlarmData(notification.ApontamentoAlarmeResumido.Identidade.IdentidadeAlarme, notification.ApontamentoAlarmeResumido.Identidade.DataHora.ToDateTime(), false));
 
 		if (!this.TiposDeAlarme.Contains(this.listTodasAlarmes[0].Name))
 			this.TiposDeAlarme.Add(this.listTodasAlarmes[0].Name);

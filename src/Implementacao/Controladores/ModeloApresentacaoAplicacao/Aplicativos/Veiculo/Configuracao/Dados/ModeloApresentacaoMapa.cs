@@ -50,6 +50,7 @@ public class ModeloApresentacaoMapa : PresentationModelBase<IdentidadeTrabalho, 
     private double telemetriaMinX;
     private double telemetriaMaxX;
     private GeoPolygon2D? contornoTrabalho;
+    private UtmZoneRelative? origemTelemetria;
 
     private ICommand comandoVoltar;
     private ICommand comandoAlterarLegenda;
@@ -169,10 +170,10 @@ public class ModeloApresentacaoMapa : PresentationModelBase<IdentidadeTrabalho, 
                     if (await CadastrarMapa().WithSync())
                     {
                         if (identidadeMapa != null) await bus.Send(new AlterarVisibilidadeGrid(identidadeMapa, false, false)).NoSync();
-                        ConfigurarCamara();
-                        DesenharContorno();
-                        PrencherTelemetriasContinuas();
-                        TaskEnquadrarView();
+                        await ConfigurarCamara().NoSync();
+                        await DesenharContorno().NoSync();
+                        await PrencherTelemetriasContinuas().NoSync();
+                        await TaskEnquadrarView().NoSync();
                     }
                 });
         }
@@ -291,6 +292,7 @@ public class ModeloApresentacaoMapa : PresentationModelBase<IdentidadeTrabalho, 
                 return;
             var geoPolygonFirstPoint = firstSection.Geometria.First();
             var utmFirsPoint = new UtmZoneRelative(geoPolygonFirstPoint);
+            origemTelemetria = utmFirsPoint;
             int contSecoes = 0;
             float totalDistancia = 0f;
             float totalVelocidade = 0f;
@@ -317,7 +319,7 @@ public class ModeloApresentacaoMapa : PresentationModelBase<IdentidadeTrabalho, 
                     telemetriaMinX = minX < telemetriaMinX ? minX : telemetriaMinX;
                     telemetriaMaxX = maxX > telemetriaMaxX ? maxX : telemetriaMaxX;
 
-                    bus.Send(new CadastrarPoligonoImutavel(identidadeMapaLayerImutavel, polygonPoints, distSensorLinha)).NoSync();
+                    await bus.Send(new CadastrarPoligonoImutavel(identidadeMapaLayerImutavel, polygonPoints, distSensorLinha)).NoSync();
 
                     totalDistancia = totalDistancia + distSensorLinha;
                     totalVelocidade = totalVelocidade + velocidade;
@@ -379,7 +381,7 @@ public class ModeloApresentacaoMapa : PresentationModelBase<IdentidadeTrabalho, 
     {
         if (identidadeMapa == null) return;
 
-        if (!contornoTrabalho.HasValue && (telemetriaMinX == 0 || telemetriaMaxX == 0 || telemetriaMinY == 0 || telemetriaMaxY == 0)) return;
+        if (!contornoTrabalho.HasValue && (telemetriaMinX == 0 && telemetriaMaxX == 0 && telemetriaMinY == 0 && telemetriaMaxY == 0)) return;
         double Padding = 0.2;
 
         double minLatPath;
@@ -390,7 +392,7 @@ public class ModeloApresentacaoMapa : PresentationModelBase<IdentidadeTrabalho, 
         if (contornoTrabalho.HasValue)
         {
             var contorno = contornoTrabalho.Value;
-            var utmContorno = new UtmZoneRelative(contorno[0]);
+            var utmContorno = origemTelemetria ?? new UtmZoneRelative(contorno[0]);
             var contornoMetros = contorno.ToUtm(utmContorno).ToMetrePolygon();
 
             minLonPath = Math.Min(contornoMetros.PolyLine2D.Points.Min(x => x.X), telemetriaMinX);
