@@ -80,7 +80,8 @@ public class GpsTestes
         (await RepositorioDispositivoAplicativoVeiculo.ObterOuInicializar(ambiente.Bus, identidade, identidade)).TryGetValue(out var dispositivo, out _);
 
         await selecao.SelecionarTipoSensorPosicao(dispositivo, tipo, true, preciso);
-        Assert.Equal((modulo, preciso), (Assert.Single(Simulados(ambiente)).Modulo, Simulados(ambiente)[0].Preciso));
+        var sensor = Assert.Single(Simulados(ambiente));
+        Assert.Equal((modulo, preciso), (sensor.Modulo, sensor.Preciso));
         await selecao.SelecionarTipoSensorPosicao(dispositivo, tipo, false, preciso);
         Assert.Empty(Simulados(ambiente));
     }
