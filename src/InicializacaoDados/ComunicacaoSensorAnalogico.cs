@@ -34,8 +34,8 @@ public class ComunicacaoSensorAnalogico : IDisposable
     private readonly MessageDialog messageDialog;
     private readonly SerialPortFactory serialPortFactory;
     private readonly DisposableContainer disposableContainer;
-    private bool boolFuncionado;
-    private bool boolSensorPosicao;
+    private bool entradasAnalogicasBuscadas;
+    private bool sensorPosicaoPreciso;
 
     public ComunicacaoSensorAnalogico(Bus bus ,
                                       MessageDialog messageDialog,
@@ -98,9 +98,9 @@ public class ComunicacaoSensorAnalogico : IDisposable
 
     public async Task BuscarAnalogicas()
     {
-        var cst = new ObterTodosComponentesConectados(IdentidadeDispositivo,FabricaIdentidadeTipoComponente.EntradaAnalogica);
-        var ret = await Bus.Send(cst);
-        if (ret.TryGetValue(out var componentes, out _))
+        var obter = new ObterTodosComponentesConectados(IdentidadeDispositivo,FabricaIdentidadeTipoComponente.EntradaAnalogica);
+        var consulta = await Bus.Send(obter);
+        if (consulta.TryGetValue(out var componentes, out _))
         {
             SensoresAnalogicos.Clear();
             SensoresAnalogicos.AddRange(componentes.Select(x => x.Identidade));
@@ -125,7 +125,7 @@ public class ComunicacaoSensorAnalogico : IDisposable
 
     public async Task ConectarSensorPosicaoAnalogico()
     {
-        if (boolSensorPosicao)
+        if (sensorPosicaoPreciso)
         {
             await Bus.Send(new AlterarSensorPosicaoPrecisoAnalogico(IdentidadeDispositivo,
                                                                     new(new ArcDegree(Latitude),
@@ -143,7 +143,7 @@ public class ComunicacaoSensorAnalogico : IDisposable
                                               EventLevel.Error);
             }
             var obter = new ObterTodosComponentesConectados(IdentidadeDispositivo,FabricaIdentidadeTipoComponente.SensorPosicaoPreciso);
-            var consulta=(await Bus.Send(obter));
+            var consulta=await Bus.Send(obter);
             if(consulta.TryGetValue(out var componentes,out var error) && componentes.Length>0)
             {
                 SensorPosicaoPrecisoAnalogico.Identidade = componentes.LastOrDefault().Identidade;
@@ -175,7 +175,7 @@ public class ComunicacaoSensorAnalogico : IDisposable
                                               EventLevel.Error);
             }
             var obter = new ObterTodosComponentesConectados(IdentidadeDispositivo,FabricaIdentidadeTipoComponente.SensorPosicao);
-            var consulta=(await Bus.Send(obter));
+            var consulta=await Bus.Send(obter);
             if(consulta.TryGetValue(out var componentes,out var error) && componentes.Length > 0)
             {
                 SensorPosicaoAnalogico.Identidade = componentes.LastOrDefault().Identidade;
@@ -191,17 +191,17 @@ public class ComunicacaoSensorAnalogico : IDisposable
         }
     }
 
-    public async Task LigarSensorPosicaoAnalogicoPorCompleto(IdentidadeDispositivo identidadeDispositivo,bool posicaoSerial=true)
+    public async Task LigarSensorPosicaoAnalogicoPorCompleto(IdentidadeDispositivo identidadeDispositivo,bool posicaoPreciso=true)
     {
-        boolSensorPosicao=posicaoSerial;
+        sensorPosicaoPreciso=posicaoPreciso;
         IdentidadeDispositivo=identidadeDispositivo;
         await AtualizarPortaSerial();
         await ConectarPortaSerial();
     }
         
-    public async Task LigarSensorPosicaoAnalogicoPorCompleto(bool posicaoSerial=true)
+    public async Task LigarSensorPosicaoAnalogicoPorCompleto(bool posicaoPreciso=true)
     {
-        boolSensorPosicao=posicaoSerial;
+        sensorPosicaoPreciso=posicaoPreciso;
         await AtualizarPortaSerial();
         await ConectarPortaSerial();
     }
@@ -216,7 +216,7 @@ public class ComunicacaoSensorAnalogico : IDisposable
         {
             foreach (var identidade in SensoresAnalogicos)
             {
-                var obter = new Embarcado.Componentes.Mensagens.ModuloBasico.EntradasAnalogica.ObterEntradaAnalogica(IdentidadeDispositivo,
+                var obter = new ObterEntradaAnalogica(IdentidadeDispositivo,
                                                                               identidade);
                 var consulta = await Bus.Send(obter);
                 if (!consulta.TryGetValue(out var componente,out var aviso))
@@ -239,14 +239,13 @@ public class ComunicacaoSensorAnalogico : IDisposable
                 }
             }
         }
-        return;
     }
 
     private async Task TaskStatusEntradaAnalogicaAlterado(StatusEntradaAnalogicaAlterado notification, CancellationToken cancellationToken)
     {
-        if (!boolFuncionado)
+        if (!entradasAnalogicasBuscadas)
         {
-            boolFuncionado=true;
+            entradasAnalogicasBuscadas=true;
             await BuscarAnalogicas();
             await ConectarSensorPosicaoAnalogico();
             return;
@@ -261,7 +260,7 @@ public class ComunicacaoSensorAnalogico : IDisposable
         }  
 
     }
-    private async Task ValidarConfigEntradaAnalogica(Embarcado.Componentes.Mensagens.ModuloBasico.EntradasAnalogica.Dados.EntradaAnalogica entradaAnalogica)
+    private async Task ValidarConfigEntradaAnalogica(EntradaAnalogica entradaAnalogica)
     {
         if (entradaAnalogica.Configuracao == ConfiguracaoEntradaAnalogicaPadrao)
             return;

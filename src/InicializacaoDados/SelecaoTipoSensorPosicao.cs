@@ -23,7 +23,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
             this.messageDialog = messageDialog;
             this.comunicacaoSensorAnalogico = comunicacaoSensorAnalogico;
             var ip = Environment.GetEnvironmentVariable("IpAddress");
-            if (ip != null) { serverIp = ip; };
+            if (ip != null) { serverIp = ip; }
         }
 
         public async Task SelecionarTipoSensorPosicao(Dominio.Mensagens.ModuloCapacidade.Dados.IdentidadeDispositivo identidadeDispositivo, TipoSensorPosicao tipoSensorPosicao, bool inicializar = true, bool posicaoPreciso = true)
@@ -267,9 +267,9 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
                 }
         }
 
-        private void SetServerIp(string ipAdress)
+        private void SetServerIp(string ipAddress)
         {
-            this.serverIp = ipAdress;
+            this.serverIp = ipAddress;
         }
         private async Task InicializarSetupPortaSerialVeiculo(Dominio.Mensagens.ModuloCapacidade.Dados.IdentidadeDispositivo identidadeDispositivo)
         {
@@ -312,8 +312,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
         }
         private async Task InicializarSetupPortaSerialVeiculo(DispositivoAplicativo<ParametrosAplicativoVeiculo> dispositivoAplicativo)
         {
-                var avisosComponenteSimulado =
-                    await bus.Send(new AlterarSensorPosicaoSerial(dispositivoAplicativo.Identidade.IdentidadeDispositivo,
+                await bus.Send(new AlterarSensorPosicaoSerial(dispositivoAplicativo.Identidade.IdentidadeDispositivo,
                         true,
                         dispositivoAplicativo.Parametros.Porta ?? "/dev/ttyHSL1",
                         dispositivoAplicativo.Parametros.Baudrate ?? 115200,
@@ -361,9 +360,9 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
             }
         }
 
-        private async Task InicializarSensorAnalogico(Dominio.Mensagens.ModuloCapacidade.Dados.IdentidadeDispositivo sessaoDoDispositivo)
+        private async Task InicializarSensorAnalogico(Dominio.Mensagens.ModuloCapacidade.Dados.IdentidadeDispositivo identidadeDispositivo)
         {
-            await comunicacaoSensorAnalogico.LigarSensorPosicaoAnalogicoPorCompleto(sessaoDoDispositivo, true);
+            await comunicacaoSensorAnalogico.LigarSensorPosicaoAnalogicoPorCompleto(identidadeDispositivo, true);
         }
         private async Task InicializarSensorAnalogicoPreciso(Dominio.Mensagens.ModuloCapacidade.Dados.IdentidadeDispositivo identidadeDispositivo)
         {
@@ -413,8 +412,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
 
         private async Task FinalizarSetupPortaSerialVeiculo(DispositivoAplicativo<ParametrosAplicativoVeiculo> dispositivoAplicativo)
         {
-            var avisosComponenteSimulado =
-                    await bus.Send(new AlterarSensorPosicaoSerial(dispositivoAplicativo.Identidade.IdentidadeDispositivo,
+            await bus.Send(new AlterarSensorPosicaoSerial(dispositivoAplicativo.Identidade.IdentidadeDispositivo,
                         false,
                         dispositivoAplicativo.Parametros.Porta ?? "/dev/ttyHSL1",
                         dispositivoAplicativo.Parametros.Baudrate ?? 115200,
@@ -428,8 +426,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
 
            if (dispositivoAplicativo != null)
            {
-               var avisosComponenteSimulado =
-                   await bus.Send(new AlterarSensorPosicaoSerial(identidadeDispositivo,
+               await bus.Send(new AlterarSensorPosicaoSerial(identidadeDispositivo,
                        false,
                        dispositivoAplicativo.Parametros.Porta ?? "/dev/ttyHSL1",
                        dispositivoAplicativo.Parametros.Baudrate ?? 115200,
@@ -438,8 +435,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
            }
            else
            {
-               var avisosComponenteSimulado =
-                   await bus.Send(new AlterarSensorPosicaoSerial(identidadeDispositivo,
+               await bus.Send(new AlterarSensorPosicaoSerial(identidadeDispositivo,
                        false,
                         "/dev/ttyHSL1",
                         0,
@@ -454,8 +450,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
 
             if (dispositivoAplicativo != null)
             {
-                var avisosComponenteSimulado =
-                    await bus.Send(new AlterarSensorPosicaoPrecisoSerial(identidadeDispositivo,
+                await bus.Send(new AlterarSensorPosicaoPrecisoSerial(identidadeDispositivo,
                         false,
                         dispositivoAplicativo.Parametros.Porta ?? "/dev/ttyHSL1",
                         dispositivoAplicativo.Parametros.Baudrate ?? 115200,
@@ -463,8 +458,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
                         dispositivoAplicativo.Parametros.TipoAntena ?? TipoSensorPosicao.SensoPosicaoUDPVWReduzidoPreciso));
             } else
             {
-                var avisosComponenteSimulado =
-                    await bus.Send(new AlterarSensorPosicaoPrecisoSerial(identidadeDispositivo,
+                await bus.Send(new AlterarSensorPosicaoPrecisoSerial(identidadeDispositivo,
                         false,
                         "/dev/ttyHSL1",
                         0,
@@ -476,14 +470,12 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
         private async Task FinalizarSetupFlightGearVeiculo(Dominio.Mensagens.ModuloCapacidade.Dados.IdentidadeDispositivo identidadeDispositivo)
         {
             Solribex.Validation.Requires.NotNull(identidadeDispositivo, nameof(identidadeDispositivo));
-            var avisoSimulador =
-                   await bus.Send(new AlterarSensorPosicaoFligthGear(identidadeDispositivo, false, this.serverIp, true));
+            await bus.Send(new AlterarSensorPosicaoFligthGear(identidadeDispositivo, false, this.serverIp, true));
         }
         private async Task FinalizarSetupFlightGearVeiculoPreciso(Dominio.Mensagens.ModuloCapacidade.Dados.IdentidadeDispositivo identidadeDispositivo)
         {
             Solribex.Validation.Requires.NotNull(identidadeDispositivo, nameof(identidadeDispositivo));
-            var avisoSimulador =
-                    await bus.Send(new AlterarSensorPosicaoPrecisoFligthGear(identidadeDispositivo, false, this.serverIp));
+            await bus.Send(new AlterarSensorPosicaoPrecisoFligthGear(identidadeDispositivo, false, this.serverIp));
         }
         private async Task FinalizarSetupArquivoVeiculo(Dominio.Mensagens.ModuloCapacidade.Dados.IdentidadeDispositivo identidadeDispositivo)
         {
@@ -498,7 +490,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
                     await messageDialog.ShowAsync("Erro ao finalizar Sensor Posição Arquivo", null);
                 }
             }
-            catch (OperationCanceledException e)
+            catch (OperationCanceledException)
             {
                 System.Diagnostics.Debug.WriteLine("AlterarSensorPosicaoPrecisoArquivo timed out after 1 second");
                 using var cts2 = new CancellationTokenSource(TimeSpan.FromSeconds(1));
@@ -510,7 +502,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
                         await messageDialog.ShowAsync("Erro ao finalizar Sensor Posição Arquivo", null);
                     }
                 }
-                catch (OperationCanceledException t)
+                catch (OperationCanceledException)
                 {
                     System.Diagnostics.Debug.WriteLine("AlterarSensorPosicaoPrecisoArquivo timed out after 1 second");
                     await messageDialog.ShowAsync("Erro ao finalizar Sensor Posição Arquivo", null);
@@ -532,7 +524,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
                     await messageDialog.ShowAsync("Erro ao finalizar Sensor Posição Arquivo", null);
                 }
             }
-            catch (OperationCanceledException e)
+            catch (OperationCanceledException)
             {
                 System.Diagnostics.Debug.WriteLine("AlterarSensorPosicaoPrecisoArquivo timed out after 1 second");
                 using var cts2 = new CancellationTokenSource(TimeSpan.FromSeconds(1));
@@ -545,7 +537,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
                         await messageDialog.ShowAsync("Erro ao finalizar Sensor Posição Arquivo", null);
                     }
                 }
-                catch (OperationCanceledException t)
+                catch (OperationCanceledException)
                 {
                     System.Diagnostics.Debug.WriteLine("AlterarSensorPosicaoPrecisoArquivo timed out after 1 second");
                     await messageDialog.ShowAsync("Erro ao finalizar Sensor Posição Arquivo", null);

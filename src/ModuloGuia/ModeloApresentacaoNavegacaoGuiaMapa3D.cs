@@ -428,7 +428,6 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
             ComandoRealinharBordaduraRealinhar = new SynchronizedCommand(FuncaoRealinharBordaduraRealinhar);
             ComandoManobraDireita = new SynchronizedCommand(FuncaoManobraDireita);
             ComandoManobraEsquerda = new SynchronizedCommand(FuncaoManobraEsquerda);
-            ComandoManobraEsquerda = new SynchronizedCommand(FuncaoManobraEsquerda);
 
             MonitorDispositivos = monitorDispositivos;
             
@@ -489,7 +488,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
                 if (!stopWatchOcultarMenu.IsRunning) // o menu foi fechado antes
                     break;
 
-                if (!(stopWatchOcultarMenu.Elapsed.Seconds > CloseMenuInSeconds))
+                if (stopWatchOcultarMenu.Elapsed.Seconds <= CloseMenuInSeconds)
                     continue;
                 
                 action.Invoke();
@@ -581,18 +580,18 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
                     {
                         foreach (var item in e.NewItems)
                         {
-                            var x = (Cadastro.DominioCapacidade.Mensagens.ModuloBase.DispositivosTrabalhandoPorAplicacao.DispositivoTrabalhandoPorAplicacao)item;
-                            x.ColecaoApontamentoAlarme.Legenda = legendaTelemetriaApontamentoAlarme;
-                            x.ColecaoApontamentoAlarmeResumido.Legenda = legendaTelemetriaApontamentoAlarmeResumida;
+                            var dispositivo = (Cadastro.DominioCapacidade.Mensagens.ModuloBase.DispositivosTrabalhandoPorAplicacao.DispositivoTrabalhandoPorAplicacao)item;
+                            dispositivo.ColecaoApontamentoAlarme.Legenda = legendaTelemetriaApontamentoAlarme;
+                            dispositivo.ColecaoApontamentoAlarmeResumido.Legenda = legendaTelemetriaApontamentoAlarmeResumida;
                             
-                            x.ColecaoTelemetriaPontual.Legenda = legendaTelemetriaPontual;
-                            x.ColecaoTelemetriaPontualResumida.Legenda = legendaTelemetriaPontual;
+                            dispositivo.ColecaoTelemetriaPontual.Legenda = legendaTelemetriaPontual;
+                            dispositivo.ColecaoTelemetriaPontualResumida.Legenda = legendaTelemetriaPontual;
                             
-                            x.ColecaoTelemetriaIntermitente.Legenda = legendaTelemetriaIntermitente;
-                            x.ColecaoTelemetriaIntermitenteResumida.Legenda = legendaTelemetriaIntermitente;
-                            x.ColecaoTelemetriaContinua.Legenda = legendaTelemetriaContinua;                            
-                            x.ColecaoTelemetriaContinuaResumida.Legenda = legendaTelemetriaContinuaResumida;                            
-                            x.ColecaoTelemetriaContinuaResumida.Visivel = false;
+                            dispositivo.ColecaoTelemetriaIntermitente.Legenda = legendaTelemetriaIntermitente;
+                            dispositivo.ColecaoTelemetriaIntermitenteResumida.Legenda = legendaTelemetriaIntermitente;
+                            dispositivo.ColecaoTelemetriaContinua.Legenda = legendaTelemetriaContinua;                            
+                            dispositivo.ColecaoTelemetriaContinuaResumida.Legenda = legendaTelemetriaContinuaResumida;                            
+                            dispositivo.ColecaoTelemetriaContinuaResumida.Visivel = false;
                         }
                     }
                     break;
@@ -618,9 +617,9 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
                 filter = "*";
             }
 
-            var file = await openFileDialog.OpenAsync(false, [filter]).WithSync();
+            var arquivos = await openFileDialog.OpenAsync(false, [filter]).WithSync();
 
-            foreach (var item in file)
+            foreach (var item in arquivos)
             {
                 shpFile = new Tuple<string, System.IO.Stream>(item.Key, item.Value);
                 break;
@@ -647,9 +646,9 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
                 filter = "*";
             }
 
-            var file = await openFileDialog.OpenAsync(false, [filter]).WithSync();
+            var arquivos = await openFileDialog.OpenAsync(false, [filter]).WithSync();
 
-            foreach (var item in file)
+            foreach (var item in arquivos)
             {
                 dbfFile = new Tuple<string, System.IO.Stream>(item.Key, item.Value);
                 break;
@@ -709,7 +708,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
 
             if (polygonShapes.Count == 1)
             {
-                GeoPolygon2D[] poligonos = polygonShapes.SelectMany(p => p.Polygons.Select(x => new GeoPolygon2D(x.PolyLine2D.Points.Select(point => new Mathematics.Model.Geographic.Position2D(new ArcDegree(point.Y), new ArcDegree(point.X))).ToArray()))).ToArray();
+                GeoPolygon2D[] poligonos = polygonShapes.SelectMany(p => p.Polygons.Select(x => new GeoPolygon2D(x.PolyLine2D.Points.Select(point => new Position2D(new ArcDegree(point.Y), new ArcDegree(point.X))).ToArray()))).ToArray();
                 this.ModeloAplicacaoControladorVeiculoGuia.ComandoImportarBordadura.Execute(poligonos[0]);
                 CarregarShapeImportadoBoolean = false;
             }
@@ -745,11 +744,11 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
             var shapeMap = Mathematics.Infraestrutura.Shapefile.ShapefileParser.ReadShapeFile(shpFile.Item2, dbfFile.Item2);
 
 
-            List<PolyLineShape> polygonShapes = shapeMap.Shapes.OfType<PolyLineShape>().ToList();
+            List<PolyLineShape> polyLineShapes = shapeMap.Shapes.OfType<PolyLineShape>().ToList();
 
-            if (polygonShapes.Count > 0)
+            if (polyLineShapes.Count > 0)
             {
-                GeoPolyLine2D[] polyLine2Ds = polygonShapes.SelectMany(x => x.PolyLines.Select(y => new GeoPolyLine2D(y.Points.Select(point => new Position2D(new ArcDegree(point.Y), new ArcDegree(point.X))).ToArray()))).ToArray();
+                GeoPolyLine2D[] polyLine2Ds = polyLineShapes.SelectMany(x => x.PolyLines.Select(y => new GeoPolyLine2D(y.Points.Select(point => new Position2D(new ArcDegree(point.Y), new ArcDegree(point.X))).ToArray()))).ToArray();
                 this.ModeloAplicacaoControladorVeiculoGuia.ComandoImportarLinhas.Execute(polyLine2Ds);
                 CarregarShapeImportadoBoolean = false;
             }
