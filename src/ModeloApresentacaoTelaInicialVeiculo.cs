@@ -37,12 +37,8 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo;
 
 public class ModeloApresentacaoTelaInicialVeiculo : PresentationModelBase<Void, Void>
 {
-    #region Properties
-    private readonly Bus bus;
-
-    #endregion
-
     #region Campos
+    private readonly Bus bus;
 
     private readonly SynchronizationContext synchronizationContext;
     private readonly NavigationController navigationController;
@@ -75,11 +71,11 @@ public class ModeloApresentacaoTelaInicialVeiculo : PresentationModelBase<Void, 
         BtnVoltar = new SynchronizedCommand(TaskBtnVoltar, SynchronizationBehavior.BusyIndicator, true);
         BtnNavegacao = new SynchronizedCommand(TaskBtnNavegacao, SynchronizationBehavior.BusyIndicator, true);
         BtnGerenciar = new SynchronizedCommand(TaskBtnGerenciar, SynchronizationBehavior.BusyIndicator, true);
-        BtnDadosTrabalho = new SynchronizedCommand(TaskBtndadostrabalho, SynchronizationBehavior.BusyIndicator, true);
-        BtnConfigurar = new SynchronizedCommand(TaskBtnInstalar, SynchronizationBehavior.BusyIndicator, true);
+        BtnDadosTrabalho = new SynchronizedCommand(TaskBtnDadosTrabalho, SynchronizationBehavior.BusyIndicator, true);
+        BtnConfigurar = new SynchronizedCommand(TaskBtnConfigurar, SynchronizationBehavior.BusyIndicator, true);
         ComandoSelecionarTrabalho = new SynchronizedCommand(TaskComandoSelecionarTrabalho, SynchronizationBehavior.BusyIndicator, true);
 
-        GetNumeroDeSeriaDispositivo();
+        GetNumeroDeSerieDispositivo();
         GetInformacaoVersao();
 
         this.fabricaTelaGerenciarTrabalho = fabricaTelaGerenciarTrabalho;
@@ -91,7 +87,7 @@ public class ModeloApresentacaoTelaInicialVeiculo : PresentationModelBase<Void, 
 
     #region Comandos
     /// <summary>
-    /// Gets the command for canceling the entry.
+    /// Comando para voltar à tela anterior.
     /// </summary>
     public ICommand BtnVoltar { get => btnVoltar; set { if (Equals(btnVoltar, value)) { return; } btnVoltar = value; OnPropertyChanged(nameof(BtnVoltar)); } }
     private ICommand btnVoltar;
@@ -115,25 +111,25 @@ public class ModeloApresentacaoTelaInicialVeiculo : PresentationModelBase<Void, 
 
     #region Strings
     /// <summary>
-    /// Obtient ou définit le nom de l'opérateur.
+    /// Obtém ou define o nome do operador.
     /// </summary>
     public string NomeOperador { get => nomeOperador; set { if (String.Equals(nomeOperador, value, StringComparison.Ordinal)) { return; } nomeOperador = value; OnPropertyChanged(nameof(NomeOperador)); } }
     private string nomeOperador;
 
     /// <summary>
-    /// Obtient ou définit le nom du trabalho.
+    /// Obtém ou define o nome do trabalho.
     /// </summary>
     public string NomeDoTrabalho { get => nomeDoTrabalho; set { if (String.Equals(nomeDoTrabalho, value, StringComparison.Ordinal)) { return; } nomeDoTrabalho = value; OnPropertyChanged(nameof(NomeDoTrabalho)); } }
     private string nomeDoTrabalho;
 
     /// <summary>
-    /// Obtient ou définit le nom du véhicule.
+    /// Obtém ou define o nome do veículo.
     /// </summary>
     public string NomeVeiculo { get => nomeVeiculo; set { if (String.Equals(nomeVeiculo, value, StringComparison.Ordinal)) { return; } nomeVeiculo = value; OnPropertyChanged(nameof(NomeVeiculo)); } }
     private string nomeVeiculo;
 
     /// <summary>
-    /// Obtient ou définit le nom de l'application.
+    /// Obtém ou define o nome do aplicativo.
     /// </summary>
     public string NomeDoAplicativo { get => nomeDoAplicativo; set { if (String.Equals(nomeDoAplicativo, value, StringComparison.Ordinal)) { return; } nomeDoAplicativo = value; OnPropertyChanged(nameof(NomeDoAplicativo)); } }
     private string nomeDoAplicativo;
@@ -152,7 +148,7 @@ public class ModeloApresentacaoTelaInicialVeiculo : PresentationModelBase<Void, 
 
     protected override async Task OnRunStarting(Void input)
     {
-        Result<SessaoDoDispositivo, AvisosSessaoDoDispositivo> consulta = await bus.Send(new ObterSessaoDoDispositivo(), default).WithSync();
+        Result<SessaoDoDispositivo, AvisosSessaoDoDispositivo> consulta = await bus.Send(new ObterSessaoDoDispositivo()).WithSync();
 
         if (consulta.TryGetValue(out SessaoDoDispositivo? sessaoDoDispositivo, out AvisosSessaoDoDispositivo avisosSessaoDoDispositivo) &&
             avisosSessaoDoDispositivo == AvisosSessaoDoDispositivo.Nenhum)
@@ -166,16 +162,16 @@ public class ModeloApresentacaoTelaInicialVeiculo : PresentationModelBase<Void, 
         await ObterStrings().WithSync();
     }
 
-    private async void GetNumeroDeSeriaDispositivo()
+    private async void GetNumeroDeSerieDispositivo()
     {
         try
         {
-            Result<NumeroSerieDoDispositivo, AvisosDispositivo> nroSerieResult = await bus.Send(new ObterNumeroSerieDoDispositivo(), default).WithSync();
+            Result<NumeroSerieDoDispositivo, AvisosDispositivo> nroSerieResult = await bus.Send(new ObterNumeroSerieDoDispositivo()).WithSync();
 
-            if (nroSerieResult.TryGetValue(out NumeroSerieDoDispositivo? numeroSerieDispositivo, out AvisosDispositivo avisosNroSerie) &&
-                avisosNroSerie == AvisosDispositivo.Nenhum && numeroSerieDispositivo is not null)
+            if (nroSerieResult.TryGetValue(out NumeroSerieDoDispositivo? numeroSerie, out AvisosDispositivo avisosNroSerie) &&
+                avisosNroSerie == AvisosDispositivo.Nenhum && numeroSerie is not null)
             {
-                NumeroSerieDispositivo = numeroSerieDispositivo.NumeroSerie;
+                NumeroSerieDispositivo = numeroSerie.NumeroSerie;
             }
         }
         catch (Exception e) when (e.Message == "The table 'dispositivo'.' was not found.") { /* not initialized yet */ }
@@ -213,8 +209,6 @@ public class ModeloApresentacaoTelaInicialVeiculo : PresentationModelBase<Void, 
     private async Task TaskBtnVoltar()
     {
         await navigationController.PopAsync(this).WithSync();
-
-        return;
     }
 
     #region Task Obter
@@ -226,7 +220,7 @@ public class ModeloApresentacaoTelaInicialVeiculo : PresentationModelBase<Void, 
         }
 
         Result<DispositivoAplicativo<ParametrosAplicativoVeiculo>, AvisosDispositivoAplicativo> result =
-            await RepositorioDispositivoAplicativoVeiculo.ObterOuInicializar(bus, identidadeSessaoDoDispositivo.IdentidadeDispositivo, identidadeSessaoDoDispositivo.IdentidadeDispositivo, default).WithSync();
+            await RepositorioDispositivoAplicativoVeiculo.ObterOuInicializar(bus, identidadeSessaoDoDispositivo.IdentidadeDispositivo, identidadeSessaoDoDispositivo.IdentidadeDispositivo).WithSync();
 
         if (result.TryGetValue(out DispositivoAplicativo<ParametrosAplicativoVeiculo>? dispositivoAplicativo, out AvisosDispositivoAplicativo avisoDispApp) &&
             avisoDispApp == AvisosDispositivoAplicativo.Nenhum)
@@ -236,12 +230,12 @@ public class ModeloApresentacaoTelaInicialVeiculo : PresentationModelBase<Void, 
                 case 1: //guia 2D
                     NomeDoAplicativo = "Guia 2D";
                     IsAplicativoEnabled = true;
-                    identidadesTiposControlador = new IdentidadeTipoControlador[] { new IdentidadeTipoControlador(FabricaIdentidadeTipoAplicacao.Veiculo, (byte)1) };
+                    identidadesTiposControlador = new IdentidadeTipoControlador[] { new IdentidadeTipoControlador(FabricaIdentidadeTipoAplicacao.Veiculo, 1) };
                     break;
                 case 2: //guia 3D
                     NomeDoAplicativo = "Guia 3D";
                     IsAplicativoEnabled = true;
-                    identidadesTiposControlador = new IdentidadeTipoControlador[] { new IdentidadeTipoControlador(FabricaIdentidadeTipoAplicacao.Veiculo, (byte)1) };
+                    identidadesTiposControlador = new IdentidadeTipoControlador[] { new IdentidadeTipoControlador(FabricaIdentidadeTipoAplicacao.Veiculo, 1) };
                     break;
                 default:
                     NomeDoAplicativo = "Selecione Tipo de Controlador";
@@ -267,13 +261,13 @@ public class ModeloApresentacaoTelaInicialVeiculo : PresentationModelBase<Void, 
             return;
         }
 
-        Result<SessaoDoDispositivo, AvisosSessaoDoDispositivo> retornoSessaoIniciada = await bus.Send(new ObterSessaoDoDispositivo(identidadeSessaoDoDispositivo.IdentidadeDispositivo, identidadeSessaoDoDispositivo), default).WithSync();
+        Result<SessaoDoDispositivo, AvisosSessaoDoDispositivo> retornoSessaoIniciada = await bus.Send(new ObterSessaoDoDispositivo(identidadeSessaoDoDispositivo.IdentidadeDispositivo, identidadeSessaoDoDispositivo)).WithSync();
         if (retornoSessaoIniciada.TryGetValue(out SessaoDoDispositivo? sessaoDoDispositivo, out AvisosSessaoDoDispositivo avisosSessaoDoDispositivo) &&
          avisosSessaoDoDispositivo == AvisosSessaoDoDispositivo.Nenhum)
         {
             if (sessaoDoDispositivo.Comando.IdentidadeOperador is not null)
             {
-                Result<Operador, AvisosOperador> consultaOperador = await bus.Send(new ObterOperador(identidadeSessaoDoDispositivo.IdentidadeDispositivo, sessaoDoDispositivo.Comando.IdentidadeOperador), default).WithSync();
+                Result<Operador, AvisosOperador> consultaOperador = await bus.Send(new ObterOperador(identidadeSessaoDoDispositivo.IdentidadeDispositivo, sessaoDoDispositivo.Comando.IdentidadeOperador)).WithSync();
                 if (consultaOperador.TryGetValue(out Operador? operador, out AvisosOperador avisosOperador) && avisosOperador == AvisosOperador.Nenhum)
                 {
                     NomeOperador = operador.Nome;
@@ -282,7 +276,7 @@ public class ModeloApresentacaoTelaInicialVeiculo : PresentationModelBase<Void, 
 
             if (sessaoDoDispositivo.Comando.IdentidadeVeiculo is not null)
             {
-                Result<Solribex.Maquina.Mensagens.ModuloCapacidade.Veiculos.Dados.Veiculo, AvisosVeiculo> consultaVeiculo = await bus.Send(new ObterVeiculo(identidadeSessaoDoDispositivo.IdentidadeDispositivo, sessaoDoDispositivo.Comando.IdentidadeVeiculo), default).WithSync();
+                Result<Solribex.Maquina.Mensagens.ModuloCapacidade.Veiculos.Dados.Veiculo, AvisosVeiculo> consultaVeiculo = await bus.Send(new ObterVeiculo(identidadeSessaoDoDispositivo.IdentidadeDispositivo, sessaoDoDispositivo.Comando.IdentidadeVeiculo)).WithSync();
                 if (consultaVeiculo.TryGetValue(out Solribex.Maquina.Mensagens.ModuloCapacidade.Veiculos.Dados.Veiculo? veiculo, out AvisosVeiculo avisosVeiculo) && avisosVeiculo == AvisosVeiculo.Nenhum)
                 {
                     NomeVeiculo = veiculo.Nome;
@@ -300,13 +294,11 @@ public class ModeloApresentacaoTelaInicialVeiculo : PresentationModelBase<Void, 
             return;
         }
 
-        Result<Trabalho, AvisosTrabalho> consultaTrabalho = await bus.Send(new ObterTrabalho(identidadeSessaoDoDispositivo.IdentidadeDispositivo, idTrabalho), default).WithSync();
-        if (consultaTrabalho.TryGetValue(out Trabalho? trabalho, out AvisosTrabalho avisosTrabalhoDados) && avisosTrabalhoDados == AvisosTrabalho.Nenhum)
+        Result<Trabalho, AvisosTrabalho> consultaTrabalho = await bus.Send(new ObterTrabalho(identidadeSessaoDoDispositivo.IdentidadeDispositivo, idTrabalho)).WithSync();
+        if (consultaTrabalho.TryGetValue(out Trabalho? trabalho, out AvisosTrabalho avisosTrabalho) && avisosTrabalho == AvisosTrabalho.Nenhum)
         {
             NomeDoTrabalho = trabalho.Nome;
         }
-        return;
-
     }
     #endregion
 
@@ -343,14 +335,14 @@ public class ModeloApresentacaoTelaInicialVeiculo : PresentationModelBase<Void, 
         }
 
         //retorna sessão ativa do dispositivo, para alterar o comando atribuido a esta sessão
-        Result<SessaoDoDispositivo, AvisosSessaoDoDispositivo> retornoSessaoDispositivo = await bus.Send(new ObterSessaoDoDispositivo(identidadeSessaoDoDispositivo.IdentidadeDispositivo, identidadeSessaoDoDispositivo), default).WithSync();
+        Result<SessaoDoDispositivo, AvisosSessaoDoDispositivo> retornoSessaoDispositivo = await bus.Send(new ObterSessaoDoDispositivo(identidadeSessaoDoDispositivo.IdentidadeDispositivo, identidadeSessaoDoDispositivo)).WithSync();
         if (retornoSessaoDispositivo.TryGetValue(out SessaoDoDispositivo? sessaoDoDispositivo, out AvisosSessaoDoDispositivo avisosSessaoDoDispositivo) && avisosSessaoDoDispositivo == AvisosSessaoDoDispositivo.Nenhum)
         {
             sessaoDoDispositivo.Comando.IdentidadeTrabalho = idTrabalho;
             // Salva informações do trabalho selecionado na sessão.
             AlterarComandoSessaoDoDispositivo cmd = new AlterarComandoSessaoDoDispositivo(identidadeSessaoDoDispositivo.IdentidadeDispositivo, sessaoDoDispositivo.Identidade, sessaoDoDispositivo.Comando);
             // Envia comando.
-            AvisosSessaoDoDispositivo resultado = await bus.Send(cmd!, default).WithSync();
+            AvisosSessaoDoDispositivo resultado = await bus.Send(cmd).WithSync();
 
             if (resultado == AvisosSessaoDoDispositivo.Nenhum)
             {
@@ -371,7 +363,7 @@ public class ModeloApresentacaoTelaInicialVeiculo : PresentationModelBase<Void, 
         navigationController.PopAsync(this);
     }
 
-    private async Task TaskBtnInstalar()
+    private async Task TaskBtnConfigurar()
     {
         //selecionou controlador na opção guia 2d e 3d, chama opções de controlador veiculo
         if (identidadesTiposControlador is not null)
@@ -381,7 +373,7 @@ public class ModeloApresentacaoTelaInicialVeiculo : PresentationModelBase<Void, 
 
     }
 
-    private async Task TaskBtndadostrabalho()
+    private async Task TaskBtnDadosTrabalho()
     {
         if (idTrabalho is null)
         {

@@ -276,7 +276,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
             Solribex.Validation.Requires.NotNull(identidadeDispositivo, nameof(identidadeDispositivo));
             var consultaDispAplicativo =
                     await RepositorioDispositivoAplicativoVeiculo
-                        .ObterOuInicializar(bus, identidadeDispositivo: identidadeDispositivo, identidadeAplicacao: identidadeDispositivo, default);
+                        .ObterOuInicializar(bus, identidadeDispositivo: identidadeDispositivo, identidadeAplicacao: identidadeDispositivo);
             AvisosComponenteSimulado avisosComponenteSimulado;
             if(consultaDispAplicativo.TryGetValue(out var dispositivoAplicativo, out var _))
             {
@@ -325,7 +325,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
             var consultaDispAplicativo = await RepositorioDispositivoAplicativoVeiculo
                     .ObterOuInicializar(bus,
                         identidadeDispositivo: identidadeDispositivo,
-                        identidadeAplicacao: identidadeDispositivo, default);
+                        identidadeAplicacao: identidadeDispositivo);
             AvisosComponenteSimulado avisosComponenteSimulado;
             if (consultaDispAplicativo.TryGetValue(out var dispositivoAplicativo, out var _))
             {
@@ -560,7 +560,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
             var consultaDispAplicativo =
                 await RepositorioDispositivoAplicativoVeiculo.ObterOuInicializar(bus,
                     identidadeDispositivo: identidadeDispositivo,
-                    identidadeAplicacao: identidadeDispositivo, default);
+                    identidadeAplicacao: identidadeDispositivo);
 
             if (consultaDispAplicativo.TryGetValue(out var dispositivoAplicativo, out var _))
             {

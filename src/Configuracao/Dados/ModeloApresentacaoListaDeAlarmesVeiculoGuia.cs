@@ -97,7 +97,7 @@ public class ModeloApresentacaoListaDeAlarmesVeiculoGuia :
 		get => this.tipoDeAlarmeSelecionado;
 		set
 		{
-			if(!System.String.Equals(this.tipoDeAlarmeSelecionado, value, System.StringComparison.Ordinal))
+			if(!string.Equals(this.tipoDeAlarmeSelecionado, value, StringComparison.Ordinal))
 			{
 				this.tipoDeAlarmeSelecionado = value;
 				this.OnPropertyChanged(nameof(this.TipoDeAlarmeSelecionado));
@@ -203,7 +203,7 @@ public class ModeloApresentacaoListaDeAlarmesVeiculoGuia :
 		{
 			case null:
 			case "---":
-				this.TotalPages = System.Math.Max(1, (int)System.Math.Ceiling((double)this.listTodasAlarmes.Count / this.itemsPerPage));
+				this.TotalPages = Math.Max(1, (int)Math.Ceiling((double)this.listTodasAlarmes.Count / this.itemsPerPage));
 
 				var pagedItems = this.listTodasAlarmes.Skip((this.CurrentPage - 1) * this.itemsPerPage).Take(this.itemsPerPage);
 
@@ -217,7 +217,7 @@ public class ModeloApresentacaoListaDeAlarmesVeiculoGuia :
 
 				var newItems = this.listTodasAlarmes.Where(x => x.Name == this.TipoDeAlarmeSelecionado).ToArray();
 
-				this.TotalPages = System.Math.Max(1, (int)System.Math.Ceiling((double)newItems.Length / this.itemsPerPage));
+				this.TotalPages = Math.Max(1, (int)Math.Ceiling((double)newItems.Length / this.itemsPerPage));
 
 				var pagedItemsFiltered = newItems.Skip((this.CurrentPage - 1) * this.itemsPerPage).Take(this.itemsPerPage);
 
@@ -245,12 +245,12 @@ public class ModeloApresentacaoListaDeAlarmesVeiculoGuia :
 					new ObterSessaoDoDispositivo())
 				 .WithSync();
 
-		if (consultaSessao.TryGetValue(out SessaoDoDispositivo sessaoDoDispositivo, out AvisosSessaoDoDispositivo x) &&
+		if (consultaSessao.TryGetValue(out SessaoDoDispositivo sessaoDoDispositivo, out _) &&
 			sessaoDoDispositivo.Comando.IdentidadeTrabalho != null)
 		{
-			var identidadeVeiculo = sessaoDoDispositivo.Identidade.IdentidadeDispositivo;
+			var identidadeDispositivo = sessaoDoDispositivo.Identidade.IdentidadeDispositivo;
 
-			await ObterAlarmes(identidadeVeiculo, identidadeTrabalho, FabricaIdentidadeTipoAplicacao.Veiculo).WithSync();
+			await ObterAlarmes(identidadeDispositivo, identidadeTrabalho, FabricaIdentidadeTipoAplicacao.Veiculo).WithSync();
 
 			this.LoadPagedItems();
 
@@ -280,22 +280,22 @@ public class ModeloApresentacaoListaDeAlarmesVeiculoGuia :
 				identidadeDispositivo,
 				new IdentidadeTrabalhoPorAplicacao(identidadeTrabalho, identidadeTipoAplicacao),
 				0,
-				System.Int32.MaxValue,
+				Int32.MaxValue,
 				false
 			);
 
-		Result<Solribex.Framework.Modelo.Consulta.PaginaResultado<ApontamentoAlarme>, AvisosApontamentoAlarme> retornoObterTodosAlarmes = await bus.Send(comandoObterTodosAlarmes, default(CancellationToken)).WithSync();
+		Result<Solribex.Framework.Modelo.Consulta.PaginaResultado<ApontamentoAlarme>, AvisosApontamentoAlarme> retornoObterTodosAlarmes = await bus.Send(comandoObterTodosAlarmes).WithSync();
 
-		if(retornoObterTodosAlarmes.TryGetValue(out var alarmes, out var avisosAlarmes))
+		if(retornoObterTodosAlarmes.TryGetValue(out var alarmes, out _))
 		{
-			var alarmesFiltered1 = alarmes.Itens
+			var alarmesFiltrados = alarmes.Itens
 			.Where(x => x.Identidade.IdentidadeAlarme.IdentidadeTipoAplicacao == IdentidadeTipoAplicacao.Veiculo)
 			.Where(y => y.Identidade.IdentidadeAlarme.Valor != 0)
 			.ToArray();
 
 			if (alarmes.Itens.Length != 0)
 			{
-				foreach (var alarme in alarmesFiltered1)
+				foreach (var alarme in alarmesFiltrados)
 				{
 					this.listTodasAlarmes.Add(new AlarmData(alarme.Identidade.IdentidadeAlarme, alarme.Identidade.DataHora.ToDateTime(), false));
 
@@ -315,18 +315,18 @@ public class ModeloApresentacaoListaDeAlarmesVeiculoGuia :
 				false
 			);
 
-		Result<Solribex.Framework.Modelo.Consulta.PaginaResultado<ApontamentoAlarmeResumido>, AvisosApontamentoAlarmeResumido> retornoObterTodosAlarmesResumidos = await bus.Send(comandoObterTodosAlarmesResumidos, default(CancellationToken)).WithSync();
+		Result<Solribex.Framework.Modelo.Consulta.PaginaResultado<ApontamentoAlarmeResumido>, AvisosApontamentoAlarmeResumido> retornoObterTodosAlarmesResumidos = await bus.Send(comandoObterTodosAlarmesResumidos).WithSync();
 
-		if(retornoObterTodosAlarmesResumidos.TryGetValue(out var alarmesResumidos, out var avisosAlarmeResumido))
+		if(retornoObterTodosAlarmesResumidos.TryGetValue(out var alarmesResumidos, out _))
 		{
-			var alarmesFiltered2 = alarmesResumidos.Itens
+			var alarmesResumidosFiltrados = alarmesResumidos.Itens
 			.Where(x => x.Identidade.IdentidadeAlarme.IdentidadeTipoAplicacao == IdentidadeTipoAplicacao.Veiculo)
 			.Where(y => y.Identidade.IdentidadeAlarme.Valor != 0)
 			.ToArray();
 
-			if (alarmesFiltered2.Length != 0)
+			if (alarmesResumidosFiltrados.Length != 0)
 			{
-				foreach (var alarmeResumido in alarmesFiltered2)
+				foreach (var alarmeResumido in alarmesResumidosFiltrados)
 				{
 					this.listTodasAlarmes.Add(new AlarmData(alarmeResumido.Identidade.IdentidadeAlarme, alarmeResumido.Identidade.DataHora.ToDateTime(), true));
 
@@ -339,12 +339,12 @@ public class ModeloApresentacaoListaDeAlarmesVeiculoGuia :
 		this.listTodasAlarmes = this.listTodasAlarmes.OrderByDescending(ParseDateTime).ToList();
 	}
 
-	private System.DateTime ParseDateTime(AlarmData alarm)
+	private DateTime ParseDateTime(AlarmData alarm)
 	{
 		var dateParts = alarm.Date.Split('/');
 		var timeParts = alarm.Time.Split(':');
 
-		return new System.DateTime(
+		return new DateTime(
 			int.Parse(dateParts[2], CultureInfo.CurrentCulture), 
 			int.Parse(dateParts[1], CultureInfo.CurrentCulture), 
 			int.Parse(dateParts[0], CultureInfo.CurrentCulture), 

@@ -172,23 +172,23 @@ public class ModeloApresentacaoMapa : PresentationModelBase<IdentidadeTrabalho, 
                         if (identidadeMapa != null) await bus.Send(new AlterarVisibilidadeGrid(identidadeMapa, false, false)).NoSync();
                         await ConfigurarCamara().NoSync();
                         await DesenharContorno().NoSync();
-                        await PrencherTelemetriasContinuas().NoSync();
+                        await PreencherTelemetriasContinuas().NoSync();
                         await TaskEnquadrarView().NoSync();
                     }
                 });
         }
     }
 
-    private float errodistLinha = 5;
-    private float erroDisLinhaAte = 10;
+    private float erroEntreLinhasDe = 5;
+    private float erroEntreLinhasAte = 10;
 
     public float ErroEntreLinhasDe
     {
-        get => errodistLinha;
+        get => erroEntreLinhasDe;
         set
         {
-            if (errodistLinha == value) return;
-            errodistLinha = value;
+            if (erroEntreLinhasDe == value) return;
+            erroEntreLinhasDe = value;
             OnErroEntreLinhasDeChanged();
             OnPropertyChanged(nameof(ErroEntreLinhasDe));
         }
@@ -196,11 +196,11 @@ public class ModeloApresentacaoMapa : PresentationModelBase<IdentidadeTrabalho, 
 
     public float ErroEntreLinhasAte
     {
-        get => erroDisLinhaAte;
+        get => erroEntreLinhasAte;
         set
         {
-            if (erroDisLinhaAte == value) return;
-            erroDisLinhaAte = value;
+            if (erroEntreLinhasAte == value) return;
+            erroEntreLinhasAte = value;
             OnErroEntreLinhasAteChanged();
             OnPropertyChanged(nameof(ErroEntreLinhasAte));
         }
@@ -225,7 +225,7 @@ public class ModeloApresentacaoMapa : PresentationModelBase<IdentidadeTrabalho, 
 
         var consulta = await bus.Send(new ObterSessaoDoDispositivo()).WithSync();
 
-        if (!consulta.TryGetValue(out sessaoDoDispositivo, out var x))
+        if (!consulta.TryGetValue(out sessaoDoDispositivo, out _))
             await messageDialog.ShowAsync("Não foi possível obter a sessão do dispositivo.", "Erro").WithSync();
 
         IsAlterarLegendaEnabled = false;
@@ -269,7 +269,7 @@ public class ModeloApresentacaoMapa : PresentationModelBase<IdentidadeTrabalho, 
         await bus.Send(new SelecionarVeiculo(new IdentidadeMapaVeiculo(identidadeMapa, byte.MaxValue))).NoSync(); 
     }
 
-    private async Task PrencherTelemetriasContinuas()
+    private async Task PreencherTelemetriasContinuas()
     {
         if (identidadeMapa == null)
             return;
@@ -286,13 +286,12 @@ public class ModeloApresentacaoMapa : PresentationModelBase<IdentidadeTrabalho, 
             var firstSection = telemetriaContinua.SelectMany(t => t.Secoes).FirstOrDefault(s => s.Geometria.Length > 0);
             if (firstSection == null)
                 return;
-            var identidadeLayerImutavel = await bus.Send(new CadastrarLayerImutavel(identidadeMapa, LayerType.PointLine3DLight)).NoSync();
-            identidadeMapaLayerImutavel = identidadeLayerImutavel;
+            identidadeMapaLayerImutavel = await bus.Send(new CadastrarLayerImutavel(identidadeMapa, LayerType.PointLine3DLight)).NoSync();
             if (identidadeMapaLayerImutavel == null)
                 return;
             var geoPolygonFirstPoint = firstSection.Geometria.First();
-            var utmFirsPoint = new UtmZoneRelative(geoPolygonFirstPoint);
-            origemTelemetria = utmFirsPoint;
+            var utmFirstPoint = new UtmZoneRelative(geoPolygonFirstPoint);
+            origemTelemetria = utmFirstPoint;
             int contSecoes = 0;
             float totalDistancia = 0f;
             float totalVelocidade = 0f;
@@ -307,7 +306,7 @@ public class ModeloApresentacaoMapa : PresentationModelBase<IdentidadeTrabalho, 
 
                     var valorSensorVelocidade = s.ColecaoValorSensor.ListaSensores.FirstOrDefault(x => x.IdentidadeSensor == FabricaIdentidadeSensorVeiculo.Velocidade);
                     var velocidade = valorSensorVelocidade != null ? valorSensorVelocidade.Valor : 0f;
-                    var polygonPoints = s.Geometria.ToUtm(utmFirsPoint).ToMetrePolygon();
+                    var polygonPoints = s.Geometria.ToUtm(utmFirstPoint).ToMetrePolygon();
 
                     var minY = polygonPoints.PolyLine2D.Points.Min(p => p.Y);
                     var maxY = polygonPoints.PolyLine2D.Points.Max(p => p.Y);
@@ -382,12 +381,12 @@ public class ModeloApresentacaoMapa : PresentationModelBase<IdentidadeTrabalho, 
         if (identidadeMapa == null) return;
 
         if (!contornoTrabalho.HasValue && (telemetriaMinX == 0 && telemetriaMaxX == 0 && telemetriaMinY == 0 && telemetriaMaxY == 0)) return;
-        double Padding = 0.2;
+        double padding = 0.2;
 
-        double minLatPath;
-        double maxLatPath;
-        double minLonPath;
-        double maxLonPath;
+        double minYPath;
+        double maxYPath;
+        double minXPath;
+        double maxXPath;
 
         if (contornoTrabalho.HasValue)
         {
@@ -395,27 +394,27 @@ public class ModeloApresentacaoMapa : PresentationModelBase<IdentidadeTrabalho, 
             var utmContorno = origemTelemetria ?? new UtmZoneRelative(contorno[0]);
             var contornoMetros = contorno.ToUtm(utmContorno).ToMetrePolygon();
 
-            minLonPath = Math.Min(contornoMetros.PolyLine2D.Points.Min(x => x.X), telemetriaMinX);
-            maxLonPath = Math.Max(contornoMetros.PolyLine2D.Points.Max(x => x.X), telemetriaMaxX);
-            minLatPath = Math.Min(contornoMetros.PolyLine2D.Points.Min(y => y.Y), telemetriaMinY);
-            maxLatPath = Math.Max(contornoMetros.PolyLine2D.Points.Max(y => y.Y), telemetriaMaxY);
+            minXPath = Math.Min(contornoMetros.PolyLine2D.Points.Min(x => x.X), telemetriaMinX);
+            maxXPath = Math.Max(contornoMetros.PolyLine2D.Points.Max(x => x.X), telemetriaMaxX);
+            minYPath = Math.Min(contornoMetros.PolyLine2D.Points.Min(y => y.Y), telemetriaMinY);
+            maxYPath = Math.Max(contornoMetros.PolyLine2D.Points.Max(y => y.Y), telemetriaMaxY);
         }
         else
         {
-            minLonPath = telemetriaMinX;
-            maxLonPath = telemetriaMaxX;
-            minLatPath = telemetriaMinY;
-            maxLatPath = telemetriaMaxY;
+            minXPath = telemetriaMinX;
+            maxXPath = telemetriaMaxX;
+            minYPath = telemetriaMinY;
+            maxYPath = telemetriaMaxY;
         }
 
-        var alturaPath = (maxLatPath - minLatPath) * Padding;
-        var larguraPath = (maxLonPath - minLonPath) * Padding;
+        var alturaPath = (maxYPath - minYPath) * padding;
+        var larguraPath = (maxXPath - minXPath) * padding;
 
-        minLonPath -= larguraPath / 2;
-        maxLonPath += larguraPath / 2;
-        minLatPath -= alturaPath / 2;
-        maxLatPath += alturaPath / 2;
-        await bus.Send(new LigarVistaAerea(identidadeMapa,(float)minLonPath, (float)minLatPath, (float)maxLonPath, (float)maxLatPath)).WithSync();
+        minXPath -= larguraPath / 2;
+        maxXPath += larguraPath / 2;
+        minYPath -= alturaPath / 2;
+        maxYPath += alturaPath / 2;
+        await bus.Send(new LigarVistaAerea(identidadeMapa,(float)minXPath, (float)minYPath, (float)maxXPath, (float)maxYPath)).WithSync();
 
         if (identidadeMapaLayerImutavel != null)
             await bus.Send(new AlterarDistanciaDeVizualizacaoLayerImutavel(identidadeMapaLayerImutavel, MathF.Max((float)alturaPath, (float)larguraPath))).NoSync();

@@ -178,7 +178,7 @@ public class ModeloApresentacaoConfiguracaoVeiculoDeslocamentoAntenaGps : Presen
         if (!consulta.TryGetValue(out this.sessaoDoDispositivo, out var aviso))
         {
             _ = await this.messageDialog.ShowAsync(
-                    $"Sessao do Dispositivo fechada", aviso.ToString(),
+                    "Sessao do Dispositivo fechada", aviso.ToString(),
                     EventLevel.Error, MessageDialogResult.None)
                 .WithSync();
             return;
@@ -190,7 +190,7 @@ public class ModeloApresentacaoConfiguracaoVeiculoDeslocamentoAntenaGps : Presen
         if (!consultaDispAplicativo.TryGetValue(out var dispositivoAplicativo, out var avisoDispAplicativo))
         {
             _ = await this.messageDialog.ShowAsync(
-                    $"Aplicativo Solribex nao cadastrado!", avisoDispAplicativo.ToString(),
+                    "Aplicativo Solribex nao cadastrado!", avisoDispAplicativo.ToString(),
                     EventLevel.Error, MessageDialogResult.None)
                 .WithSync();
             _ = await base.Finish(Void.Value).WithSync();
@@ -289,11 +289,11 @@ public class ModeloApresentacaoConfiguracaoVeiculoDeslocamentoAntenaGps : Presen
     {
         if (this.ComponenteSelecionado == null)
             return;
-        var consulta1 = await this.bus.Send(new ObterSensorPosicaoPreciso(
+        var consultaPosicaoPreciso = await this.bus.Send(new ObterSensorPosicaoPreciso(
             this.sessaoDoDispositivo!.Identidade.IdentidadeDispositivo,
             identidadeComponente, false,
             false)).WithSync();
-        if (consulta1.TryGetValue(out var posicaoPreciso, out var _))
+        if (consultaPosicaoPreciso.TryGetValue(out var posicaoPreciso, out var _))
         {
             this.DeslocamentoXcmValue = Math.Abs(posicaoPreciso.Configuracao.Deslocamento.X.Value * 100d);
             this.DeslocamentoXbuttons = Math.Sign(posicaoPreciso.Configuracao.Deslocamento.X.Value);
@@ -301,14 +301,14 @@ public class ModeloApresentacaoConfiguracaoVeiculoDeslocamentoAntenaGps : Presen
         }
         else
         {
-            var consulta2 = await this.bus.Send(new ObterSensorPosicao(
+            var consultaPosicao = await this.bus.Send(new ObterSensorPosicao(
                 this.sessaoDoDispositivo!.Identidade.IdentidadeDispositivo,
                 identidadeComponente, false,
                 false)).WithSync();
-            if (!consulta2.TryGetValue(out var posicao, out _))
+            if (!consultaPosicao.TryGetValue(out var posicao, out _))
             {
                 _ = await this.messageDialog.ShowAsync(
-                        $"Erro: Não foi possivel encontrar Sensor de Posição")
+                        "Erro: Não foi possivel encontrar Sensor de Posição")
                     .WithSync();
                 return;
             }
@@ -324,16 +324,16 @@ public class ModeloApresentacaoConfiguracaoVeiculoDeslocamentoAntenaGps : Presen
         if (this.ComponenteSelecionado == null)
         {
             _ = await this.messageDialog.ShowAsync(
-                    $"Erro: Selecione um Sensor de Posição", "Erro")
+                    "Erro: Selecione um Sensor de Posição", "Erro")
                 .WithSync();
             return;
         }
 
-        var consulta1 = await this.bus.Send(new ObterSensorPosicao(
+        var consultaPosicao = await this.bus.Send(new ObterSensorPosicao(
             this.sessaoDoDispositivo!.Identidade.IdentidadeDispositivo,
             this.ComponenteSelecionado.Identidade!, false,
             false)).WithSync();
-        if (consulta1.TryGetValue(out var posicao, out var _))
+        if (consultaPosicao.TryGetValue(out var posicao, out var _))
         {
             var aviso = await this.bus.Send(new ConfigurarSensorPosicao(
                     this.sessaoDoDispositivo!.Identidade.IdentidadeDispositivo,
@@ -359,14 +359,14 @@ public class ModeloApresentacaoConfiguracaoVeiculoDeslocamentoAntenaGps : Presen
         }
         else
         {
-            var consulta2 = await this.bus.Send(new ObterSensorPosicaoPreciso(
+            var consultaPosicaoPreciso = await this.bus.Send(new ObterSensorPosicaoPreciso(
                 this.sessaoDoDispositivo!.Identidade.IdentidadeDispositivo,
                 this.ComponenteSelecionado.Identidade!, false,
                 false)).WithSync();
-            if (!consulta2.TryGetValue(out var posicaoPreciso, out var _))
+            if (!consultaPosicaoPreciso.TryGetValue(out var posicaoPreciso, out var _))
             {
                 _ = await this.messageDialog.ShowAsync(
-                        $"Erro: Não foi possivel encontrar Sensor de Posição", "Erro")
+                        "Erro: Não foi possivel encontrar Sensor de Posição", "Erro")
                     .WithSync();
                 return;
             }
