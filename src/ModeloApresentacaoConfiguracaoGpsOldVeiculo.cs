@@ -63,7 +63,7 @@ public class ModeloApresentacaoConfiguracaoGpsOldVeiculo : ModeloApresentacaoCon
 		{
 			return;
 		}
-		MessageDialogResult retorno = await MessageDialog.ShowQuestionAsync(LanguageResourcesVeiculo4.AposMudancaAplicativoReiniaiara).WithSync();
+		MessageDialogResult retorno = await MessageDialog.ShowQuestionAsync(LanguageResourcesVeiculo4.AposMudancaAplicativoReiniciara).WithSync();
 		if (retorno == MessageDialogResult.Cancel || retorno == MessageDialogResult.No)
 		{
 			return;

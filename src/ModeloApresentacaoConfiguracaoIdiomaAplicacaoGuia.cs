@@ -48,7 +48,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo
                 IdentidadeDispositivo.Servidor,
                 ModeloAplicacaoControladorVeiculoGuia.SessaoDoDispositivo.Identidade.IdentidadeDispositivo);
 
-            if (consultaDispAplicativo.TryGetValue(out var dispositivoAplicativo, out var x))
+            if (consultaDispAplicativo.TryGetValue(out var dispositivoAplicativo, out _))
             {
                 DispositivoAplicativo = dispositivoAplicativo;
                 SelecionarIdioma();
@@ -60,8 +60,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo
                 LanguageResourcesVeiculo4.ReiniciarAplicativoMudancaIdioma,
                 LanguageResourcesVeiculo4.DoYouWishToContinue);
 
-            var status = retorno is MessageDialogResult.No or MessageDialogResult.Cancel;
-            if (status)
+            if (retorno is MessageDialogResult.No or MessageDialogResult.Cancel)
             {
                 SelecionarIdioma();
                 return;

@@ -28,7 +28,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo
         private readonly SynchronizationContext synchronizationContext;
         private DisposableContainer disposable;
         private SessaoDoDispositivo? sessaoDoDispositivo;
-        private ICommand? showPopUpSave;
+        private ICommand? showPopUpSalvar;
         private Mathematics.Model.Geographic.PositionUtm2D deslocamento;
         private double larguraSecao;
         private bool isSalvarEnabled;
@@ -66,11 +66,11 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo
 
         public ICommand? ShowPopUpSalvar
         {
-            get => showPopUpSave;
+            get => showPopUpSalvar;
             set
             {
-                if (Equals(showPopUpSave, value)) return;
-                showPopUpSave = value;
+                if (Equals(showPopUpSalvar, value)) return;
+                showPopUpSalvar = value;
                 OnPropertyChanged();
             }
         }
@@ -182,9 +182,9 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo
             var obterDispositivoControlando = await bus.Send(new ObterDispositivoControlando(sessaoDoDispositivo.Identidade.IdentidadeDispositivo, new IdentidadeDispositivoControlando(sessaoDoDispositivo.Identidade.IdentidadeDispositivo, idControladorVeiculo))).WithSync();
             synchronizationContext.Send(_ =>
             {
-                obterDispositivoControlando.TryGetValue(out var t, out var a);
-                Deslocamento = t?.Deslocamento ?? Mathematics.Model.Geographic.PositionUtm2D.Zero;
-                LarguraSecao = t?.Secoes[0].Largura.Value ?? default;
+                obterDispositivoControlando.TryGetValue(out var dispositivoControlando, out var _);
+                Deslocamento = dispositivoControlando?.Deslocamento ?? Mathematics.Model.Geographic.PositionUtm2D.Zero;
+                LarguraSecao = dispositivoControlando?.Secoes[0].Largura.Value ?? default;
             }, null);
         }
 

@@ -62,9 +62,6 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo
             await NavigationController.PopAsync(this).WithSync();
         }
 
-        #endregion Methods
-
-        #region Methods
 
         protected override Task OnRunStarting(SessaoDoDispositivo input)
         {
@@ -90,18 +87,18 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo
 
                     foreach (var item in e.NewItems)
                     {
-                        var x = (DispositivoTrabalhandoPorAplicacao)item;
-                        x.ColecaoApontamentoAlarme.Legenda = legendaTelemetriaApontamentoAlarme;
-                        x.ColecaoApontamentoAlarme.Visivel = false;
-                        x.ColecaoApontamentoAlarmeResumido.Legenda = legendaTelemetriaApontamentoAlarmeResumida;
-                        x.ColecaoApontamentoAlarmeResumido.Visivel = false;
-                        x.ColecaoTelemetriaPontual.Legenda = legendaTelemetriaPontual;
-                        x.ColecaoTelemetriaPontualResumida.Legenda = legendaTelemetriaPontual;
-                        x.ColecaoTelemetriaIntermitente.Legenda = legendaTelemetriaIntermitente;
-                        x.ColecaoTelemetriaIntermitenteResumida.Legenda = legendaTelemetriaIntermitente;
-                        x.ColecaoTelemetriaContinua.Legenda = legendaTelemetriaContinua;
-                        x.ColecaoTelemetriaContinuaResumida.Legenda = legendaTelemetriaContinuaResumida;
-                        x.ColecaoTelemetriaContinuaResumida.Visivel = false;
+                        var dispositivo = (DispositivoTrabalhandoPorAplicacao)item;
+                        dispositivo.ColecaoApontamentoAlarme.Legenda = legendaTelemetriaApontamentoAlarme;
+                        dispositivo.ColecaoApontamentoAlarme.Visivel = false;
+                        dispositivo.ColecaoApontamentoAlarmeResumido.Legenda = legendaTelemetriaApontamentoAlarmeResumida;
+                        dispositivo.ColecaoApontamentoAlarmeResumido.Visivel = false;
+                        dispositivo.ColecaoTelemetriaPontual.Legenda = legendaTelemetriaPontual;
+                        dispositivo.ColecaoTelemetriaPontualResumida.Legenda = legendaTelemetriaPontual;
+                        dispositivo.ColecaoTelemetriaIntermitente.Legenda = legendaTelemetriaIntermitente;
+                        dispositivo.ColecaoTelemetriaIntermitenteResumida.Legenda = legendaTelemetriaIntermitente;
+                        dispositivo.ColecaoTelemetriaContinua.Legenda = legendaTelemetriaContinua;
+                        dispositivo.ColecaoTelemetriaContinuaResumida.Legenda = legendaTelemetriaContinuaResumida;
+                        dispositivo.ColecaoTelemetriaContinuaResumida.Visivel = false;
                     }
 
                     break;

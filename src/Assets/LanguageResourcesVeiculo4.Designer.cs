@@ -51,9 +51,9 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
         /// <summary>
         ///   Looks up a localized string similar to Reinicie o aplicativo.
         /// </summary>
-        public static string AposMudancaAplicativoReiniaiara {
+        public static string AposMudancaAplicativoReiniciara {
             get {
-                return ResourceManager.GetString("AposMudancaAplicativoReiniaiara", resourceCulture);
+                return ResourceManager.GetString("AposMudancaAplicativoReiniciara", resourceCulture);
             }
         }
         

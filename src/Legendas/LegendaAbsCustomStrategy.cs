@@ -26,18 +26,18 @@ public class LegendaAbsCustomStrategy : LegendWithPaint, Legend
     /// <summary>
     /// Inicializa uma nova instância da classe <see cref="LegendaAbsCustomStrategy" />.
     /// </summary>
-    /// <param name="initialIniColor">Color of ini.</param>
+    /// <param name="iniColor">Color of ini.</param>
     /// <param name="endColor">The end color.</param>
     /// <param name="initialValue">The initial value.</param>
     /// <param name="endValue">The end value.</param>
     /// <param name="paintSize">Size of the paint.</param>
     /// <param name="levels">The levels.</param>
     /// <param name="fill">Se deve preencher o paint.</param>
-    public LegendaAbsCustomStrategy(Color initialIniColor, Color endColor, float initialValue, float endValue, float paintSize, int levels, bool fill)
+    public LegendaAbsCustomStrategy(Color iniColor, Color endColor, float initialValue, float endValue, float paintSize, int levels, bool fill)
     {
         Verify.Operation(initialValue < endValue, "Initial value should be greater than the end value");
 
-        this.iniColor = initialIniColor;
+        this.iniColor = iniColor;
         this.endColor = endColor;
         this.iniData = initialValue;
         this.endData = endValue;
@@ -51,18 +51,18 @@ public class LegendaAbsCustomStrategy : LegendWithPaint, Legend
     /// <summary>
     /// Inicializa uma nova instância da classe <see cref="LegendaAbsCustomStrategy" />.
     /// </summary>
-    /// <param name="initialIniColor">Color.</param>
+    /// <param name="iniColor">Color.</param>
     /// <param name="endColor">The end color.</param>
     /// <param name="initialValue">The initial value.</param>
     /// <param name="endValue">The end value.</param>
     /// <param name="paintSize">Size of the paint.</param>
     /// <param name="levels">The levels.</param>
     /// <param name="paint">The paint.</param>
-    public LegendaAbsCustomStrategy(Color initialIniColor, Color endColor, float initialValue, float endValue, float paintSize, int levels, Paint paint)
+    public LegendaAbsCustomStrategy(Color iniColor, Color endColor, float initialValue, float endValue, float paintSize, int levels, Paint paint)
     {
         Verify.Operation(initialValue < endValue, "Initial value should be greater than the end value");
 
-        this.iniColor = initialIniColor;
+        this.iniColor = iniColor;
         this.endColor = endColor;
         this.iniData = initialValue;
         this.endData = endValue;

@@ -114,21 +114,21 @@ public partial class ModeloApresentacaoRelatorioVeiculo : PresentationModelBase<
     protected override async System.Threading.Tasks.Task OnRunStarting(IdentidadeTrabalho idTrabalho)
     {
         var consulta = await bus.Send(new ObterSessaoDoDispositivo()).WithSync();
-        if (!consulta.TryGetValue(out SessaoDoDispositivo sessaoDoDispositivo, out var aviso1))
+        if (!consulta.TryGetValue(out SessaoDoDispositivo sessaoDoDispositivo, out var avisoSessao))
         {
-            await messageDialog.ShowAsync("Sessão do dispositivo não encontrada " + aviso1).WithSync();
+            await messageDialog.ShowAsync("Sessão do dispositivo não encontrada " + avisoSessao).WithSync();
             return;
         }
         identidadeSessaoDoDispositivo = sessaoDoDispositivo.Identidade;
         IdentidadeTrabalhoPorAplicacao idTrabalhoPorAplicacao = new(idTrabalho, FabricaIdentidadeTipoAplicacao.Veiculo);
-        var consulta2 = await bus.Send(new ObterTodasSessoesDeTrabalhoPorTrabalhoPorAplicacao(identidadeSessaoDoDispositivo.IdentidadeDispositivo, idTrabalhoPorAplicacao, 0, 100, false)).WithSync();
-        if (!consulta2.TryGetValue(out Solribex.Framework.Modelo.Consulta.PaginaResultado<SessaoDeTrabalho>? sessaoTrabalho, out var aviso2))
+        var consultaSessoesDeTrabalho = await bus.Send(new ObterTodasSessoesDeTrabalhoPorTrabalhoPorAplicacao(identidadeSessaoDoDispositivo.IdentidadeDispositivo, idTrabalhoPorAplicacao, 0, 100, false)).WithSync();
+        if (!consultaSessoesDeTrabalho.TryGetValue(out Solribex.Framework.Modelo.Consulta.PaginaResultado<SessaoDeTrabalho>? paginaSessoesDeTrabalho, out var avisoSessoesDeTrabalho))
         {
-            await messageDialog.ShowAsync("Sessões de trabalho não encontradas " + aviso2).WithSync();
+            await messageDialog.ShowAsync("Sessões de trabalho não encontradas " + avisoSessoesDeTrabalho).WithSync();
             return;
         }
-        var consulta3 = await bus.Send(new ObterTrabalho(identidadeSessaoDoDispositivo.IdentidadeDispositivo, idTrabalho)).WithSync();
-        if (consulta3.TryGetValue(out Solribex.Maquina.Mensagens.ModuloCapacidade.Trabalhos.Dados.Trabalho? trabalho, out var _))
+        var consultaTrabalho = await bus.Send(new ObterTrabalho(identidadeSessaoDoDispositivo.IdentidadeDispositivo, idTrabalho)).WithSync();
+        if (consultaTrabalho.TryGetValue(out Solribex.Maquina.Mensagens.ModuloCapacidade.Trabalhos.Dados.Trabalho? trabalho, out var _))
         {
             NomeDoTrabalho = trabalho.Nome;
         }
@@ -149,31 +149,31 @@ public partial class ModeloApresentacaoRelatorioVeiculo : PresentationModelBase<
                 VelocidadeMaxima = 0,
                 VelocidadeMedia = 0,
             };
-        SessaoDeTrabalho[] sessaoesDeTrabalho = sessaoTrabalho.Itens!.ToArray();
+        SessaoDeTrabalho[] sessoesDeTrabalho = paginaSessoesDeTrabalho.Itens!.ToArray();
         float velocidadeMedia = 0;
         int countVelocidadeMedia = 0;
-        foreach (SessaoDeTrabalho sessaoDeTrabalho in sessaoesDeTrabalho)
+        foreach (SessaoDeTrabalho sessaoDeTrabalho in sessoesDeTrabalho)
         {
-            IndicadoresVeiculo indicadores = new();
-            indicadores.SubstituirValores(sessaoDeTrabalho.ColecaoValorIndicador.ListaIndicadores, false);
-            if (indicadores.AreaContorno is not null)
-                Indicadores.AreaContorno = (float)indicadores.AreaContorno;
-            if (indicadores.AreaSemAplicar is not null)
-                Indicadores.AreaSemAplicar = (float)indicadores.AreaSemAplicar;
-            Indicadores.AreaSobreaplicada = Indicadores.AreaSobreaplicada + (indicadores.AreaSobreaplicada ?? 0);
-            Indicadores.AreaTrabalhada = Indicadores.AreaTrabalhada + (indicadores.AreaTrabalhada ?? 0);
-            Indicadores.AreaTrabalhadaNoContorno = Indicadores.AreaTrabalhadaNoContorno + (indicadores.AreaTrabalhadaNoContorno ?? 0);
-            Indicadores.DistanciaAplicada = Indicadores.DistanciaAplicada + (indicadores.DistanciaAplicada ?? 0);
-            Indicadores.DistanciaPercorrida = Indicadores.DistanciaPercorrida + (indicadores.DistanciaPercorrida ?? 0);
-            if (indicadores.PerimetroContorno is not null)
-                Indicadores.PerimetroContorno = (float)indicadores.PerimetroContorno;
-            Indicadores.TempoParado = Indicadores.TempoParado + (indicadores.TempoParado ?? 0);
-            Indicadores.TempoTrabalhando = Indicadores.TempoTrabalhando + (indicadores.TempoTrabalhando ?? 0);
-            Indicadores.TempoTranslado = Indicadores.TempoTranslado + (indicadores.TempoTranslado ?? 0);
-            Indicadores.VelocidadeMaxima = Math.Max(Indicadores.VelocidadeMaxima ?? 0, indicadores.VelocidadeMaxima ?? 0);
-            if (indicadores.VelocidadeMedia is not null)
+            IndicadoresVeiculo indicadoresSessao = new();
+            indicadoresSessao.SubstituirValores(sessaoDeTrabalho.ColecaoValorIndicador.ListaIndicadores, false);
+            if (indicadoresSessao.AreaContorno is not null)
+                Indicadores.AreaContorno = (float)indicadoresSessao.AreaContorno;
+            if (indicadoresSessao.AreaSemAplicar is not null)
+                Indicadores.AreaSemAplicar = (float)indicadoresSessao.AreaSemAplicar;
+            Indicadores.AreaSobreaplicada = Indicadores.AreaSobreaplicada + (indicadoresSessao.AreaSobreaplicada ?? 0);
+            Indicadores.AreaTrabalhada = Indicadores.AreaTrabalhada + (indicadoresSessao.AreaTrabalhada ?? 0);
+            Indicadores.AreaTrabalhadaNoContorno = Indicadores.AreaTrabalhadaNoContorno + (indicadoresSessao.AreaTrabalhadaNoContorno ?? 0);
+            Indicadores.DistanciaAplicada = Indicadores.DistanciaAplicada + (indicadoresSessao.DistanciaAplicada ?? 0);
+            Indicadores.DistanciaPercorrida = Indicadores.DistanciaPercorrida + (indicadoresSessao.DistanciaPercorrida ?? 0);
+            if (indicadoresSessao.PerimetroContorno is not null)
+                Indicadores.PerimetroContorno = (float)indicadoresSessao.PerimetroContorno;
+            Indicadores.TempoParado = Indicadores.TempoParado + (indicadoresSessao.TempoParado ?? 0);
+            Indicadores.TempoTrabalhando = Indicadores.TempoTrabalhando + (indicadoresSessao.TempoTrabalhando ?? 0);
+            Indicadores.TempoTranslado = Indicadores.TempoTranslado + (indicadoresSessao.TempoTranslado ?? 0);
+            Indicadores.VelocidadeMaxima = Math.Max(Indicadores.VelocidadeMaxima ?? 0, indicadoresSessao.VelocidadeMaxima ?? 0);
+            if (indicadoresSessao.VelocidadeMedia is not null)
             {
-                velocidadeMedia += (float)indicadores.VelocidadeMedia;
+                velocidadeMedia += (float)indicadoresSessao.VelocidadeMedia;
                 countVelocidadeMedia++;
             }
         }

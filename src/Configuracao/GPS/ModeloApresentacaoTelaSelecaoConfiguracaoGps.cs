@@ -54,8 +54,8 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
             this.selecaoTipoSensorPosicao = selecaoTipoSensorPosicao;
 
             ComandoVoltar               = new SynchronizedCommand(Voltar);
-            BtnConfigGps               = new SynchronizedCommand(FuncaoBtnConfigVeiculo);
-            BtnConfigAntena               = new SynchronizedCommand(FuncaoBtnConfigSecoes);
+            BtnConfigGps               = new SynchronizedCommand(FuncaoBtnConfigGps);
+            BtnConfigAntena               = new SynchronizedCommand(FuncaoBtnConfigAntena);
             BtnInformacaoAntena               = new SynchronizedCommand(FuncaoBtnInformacaoAntena);
 
             apresentacaoConfiguracoesGps                        = fabricaApresentacaoConfiguracoesGps.Create();
@@ -129,9 +129,9 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
 
         private async Task<DispositivoAplicativo<ParametrosAplicativoVeiculo>?> TaskObterDispositivoAplicativo()
         {
-            var sessaoDispositivo = await bus.Send(new ObterSessaoDoDispositivo()).WithSync();
+            var consultaSessao = await bus.Send(new ObterSessaoDoDispositivo()).WithSync();
 
-            if (sessaoDispositivo.TryGetValue(out SessaoDoDispositivo sessaoDoDispositivo, out AvisosSessaoDoDispositivo avisosSessaoDoDispositivo) &&
+            if (consultaSessao.TryGetValue(out SessaoDoDispositivo sessaoDoDispositivo, out AvisosSessaoDoDispositivo avisosSessaoDoDispositivo) &&
                 avisosSessaoDoDispositivo == AvisosSessaoDoDispositivo.Nenhum)
             {
                 var consultaDispAplicativo =
@@ -151,9 +151,9 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
 
         private async void Voltar() => await navigationController.PopAsync(this).WithSync();
 
-        private void FuncaoBtnConfigVeiculo() => navigationController.PushAsync(apresentacaoConfiguracoesGps, identidadeAplicativo).WithSync();
+        private void FuncaoBtnConfigGps() => navigationController.PushAsync(apresentacaoConfiguracoesGps, identidadeAplicativo).WithSync();
 
-        private void FuncaoBtnConfigSecoes() => navigationController.PushAsync(apresentacaoConfiguracaoDeslocamentoAntenaGps, identidadeTipoControlador).WithSync();
+        private void FuncaoBtnConfigAntena() => navigationController.PushAsync(apresentacaoConfiguracaoDeslocamentoAntenaGps, identidadeTipoControlador).WithSync();
 
         private async Task FuncaoBtnInformacaoAntena()
         {

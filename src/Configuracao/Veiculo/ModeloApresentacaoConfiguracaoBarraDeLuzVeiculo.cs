@@ -125,14 +125,14 @@ public class ModeloApresentacaoConfiguracaoBarraDeLuzVeiculo
                     IdentidadeTipoControladorVeiculo.BarraDeLuzVeiculo)
             .WithSync();
 
-        if (!consulta.TryGetValue(out var dispositivoControlando, out AvisosDispositivoControlando by))
+        if (!consulta.TryGetValue(out var dispositivoControlando, out _))
         {
             var consultaDispositivoAplicando = await RepositorioDispositivoAplicandoVeiculo.ObterOuInicializar(this.bus,
                 this.sessaoDoDispositivo.Identidade.IdentidadeDispositivo,
                 this.sessaoDoDispositivo.Identidade.IdentidadeDispositivo)
                 .WithSync();
 
-            if (!consultaDispositivoAplicando.TryGetValue(out var _, out var aviso2))
+            if (!consultaDispositivoAplicando.TryGetValue(out _, out _))
             {
                 return;
             }
@@ -144,7 +144,7 @@ public class ModeloApresentacaoConfiguracaoBarraDeLuzVeiculo
                     new Metre[] { new Metre(3d), new Metre(3d), new Metre(3d), new Metre(3d) })
                 .WithSync();
 
-            if (!consulta.TryGetValue(out dispositivoControlando, out by))
+            if (!consulta.TryGetValue(out dispositivoControlando, out _))
             {
                 return;
             }
