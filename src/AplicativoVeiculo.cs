@@ -31,7 +31,7 @@ public abstract class AplicativoVeiculo<
         Bus bus,
         MessageDialog messageDialog,
         NavigationController navigationController,
-        SynchronizationContext synchronizatonContext,
+        SynchronizationContext synchronizationContext,
         Factory<PresenterBase<TConfig0, SessaoDoDispositivo, Void>> fabrica0,
         Factory<PresenterBase<TConfig1, SessaoDoDispositivo, Void>> fabrica1,
         Factory<PresenterBase<TConfig2, SessaoDoDispositivo, Void>> fabrica2,
@@ -40,7 +40,7 @@ public abstract class AplicativoVeiculo<
     : base(
         bus,
         messageDialog,
-        synchronizatonContext,
+        synchronizationContext,
         navigationController,
         fabrica0,
         fabrica1,

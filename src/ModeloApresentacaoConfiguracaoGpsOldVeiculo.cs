@@ -39,7 +39,7 @@ public class ModeloApresentacaoConfiguracaoGpsOldVeiculo : ModeloApresentacaoCon
 		{
 			if (dispositivoAplicativo == value) return;
 			dispositivoAplicativo = value;
-			base.OnPropertyChanged("DispositivoAplicativo");
+			base.OnPropertyChanged(nameof(DispositivoAplicativo));
 		}
 	}
 
@@ -81,7 +81,7 @@ public class ModeloApresentacaoConfiguracaoGpsOldVeiculo : ModeloApresentacaoCon
 		await SelecaoTipoSensorPosicao.SelecionarTipoSensorPosicao(DispositivoAplicativo, DispositivoAplicativo.Parametros.TipoAntena.Value, inicializar: true).WithSync();
 		ModeloAplicacaoControladorVeiculoGuia.ComandoFinalizar.Execute(null);
 		await Task.Delay(1000).WithSync();
-		await Finish(Solribex.Void.Value).WithSync();
+		await Finish(Void.Value).WithSync();
 		Environment.Exit(0);
 	}
 }

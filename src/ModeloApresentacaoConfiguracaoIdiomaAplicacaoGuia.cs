@@ -42,7 +42,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo
 
         public MessageDialog MessageDialog { get; }
 
-        protected override async Task InicializarDadosConfiguracaoGps()
+        protected override async Task InicializarDadosIdioma()
         {
             var consultaDispAplicativo = await RepositorioDispositivoAplicativoVeiculo.ObterOuInicializar(Bus,
                 IdentidadeDispositivo.Servidor,

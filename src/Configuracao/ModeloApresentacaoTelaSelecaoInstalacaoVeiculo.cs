@@ -12,17 +12,17 @@ using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.Conf
 
 namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.Configuracao
 {
-    public class ModeloApresentacaoTelaSelecaoInstalacaoVeiculo : PresentationModelBase<IdentidadeTipoControlador[], Solribex.Void>
+    public class ModeloApresentacaoTelaSelecaoInstalacaoVeiculo : PresentationModelBase<IdentidadeTipoControlador[], Void>
     {
         private readonly NavigationController navigationController;
-        private readonly Factory<PresenterBase<ModeloApresentacaoTelaSelecaoConfiguracaoVeiculo, IdentidadeTipoControlador[], Solribex.Void>> fabricaApresentacaoTelaSelecaoConfiguracaoVeiculo;
+        private readonly Factory<PresenterBase<ModeloApresentacaoTelaSelecaoConfiguracaoVeiculo, IdentidadeTipoControlador[], Void>> fabricaApresentacaoTelaSelecaoConfiguracaoVeiculo;
         private readonly Factory<PresenterBase<ModeloApresentacaoGerenciamentoTrabalho, IdentidadeTrabalho, IdentidadeTrabalho>> fabricaApresentacaoGerenciamentoTrabalho;
-        private readonly Factory<PresenterBase<ModeloApresentacaoRelatorioVeiculo, IdentidadeTrabalho, Solribex.Void>> fabricaApresentacaoRelatorioVeiculo;
+        private readonly Factory<PresenterBase<ModeloApresentacaoRelatorioVeiculo, IdentidadeTrabalho, Void>> fabricaApresentacaoRelatorioVeiculo;
         private IdentidadeTipoControlador[] identidadesTiposControlador;
         private IdentidadeTrabalho idTrabalho;
 
 
-        public ModeloApresentacaoTelaSelecaoInstalacaoVeiculo(NavigationController navigationController, Factory<PresenterBase<ModeloApresentacaoGerenciamentoTrabalho, IdentidadeTrabalho, IdentidadeTrabalho>> fabricaApresentacaoGerenciamentoTrabalho, Factory<PresenterBase<ModeloApresentacaoRelatorioVeiculo, IdentidadeTrabalho, Solribex.Void>> fabricaApresentacaoRelatorioVeiculo, Factory<PresenterBase<ModeloApresentacaoTelaSelecaoConfiguracaoVeiculo, IdentidadeTipoControlador[], Solribex.Void>> fabricaApresentacaoTelaSelecaoConfiguracaoVeiculo)
+        public ModeloApresentacaoTelaSelecaoInstalacaoVeiculo(NavigationController navigationController, Factory<PresenterBase<ModeloApresentacaoGerenciamentoTrabalho, IdentidadeTrabalho, IdentidadeTrabalho>> fabricaApresentacaoGerenciamentoTrabalho, Factory<PresenterBase<ModeloApresentacaoRelatorioVeiculo, IdentidadeTrabalho, Void>> fabricaApresentacaoRelatorioVeiculo, Factory<PresenterBase<ModeloApresentacaoTelaSelecaoConfiguracaoVeiculo, IdentidadeTipoControlador[], Void>> fabricaApresentacaoTelaSelecaoConfiguracaoVeiculo)
         {
             this.navigationController = navigationController;
             this.fabricaApresentacaoTelaSelecaoConfiguracaoVeiculo = fabricaApresentacaoTelaSelecaoConfiguracaoVeiculo;
@@ -35,16 +35,16 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
 
             identidadesTiposControlador = [];
         }
-        private ICommand btnVoltar;
+        private ICommand comandoVoltar;
         public ICommand ComandoVoltar
         {
-            get => btnVoltar;
+            get => comandoVoltar;
             set
             {
-                if (Equals(btnVoltar, value))
+                if (Equals(comandoVoltar, value))
                     return;
                  
-                btnVoltar = value;
+                comandoVoltar = value;
                 OnPropertyChanged(nameof(ComandoVoltar));
             }
         }

@@ -25,36 +25,36 @@ public class ServicoInformacaoDispositivo
 
 	private async Task<InformacoesDispositivo?> ObterInformacoesDispositivo()
 	{
-		InformacoesDispositivo? informacaoDispotivo = null;
+		InformacoesDispositivo? informacaoDispositivo = null;
 		try
 		{
 			Result<NumeroSerieDoDispositivo, AvisosDispositivo> nroSerieResult = await bus.Send(new ObterNumeroSerieDoDispositivo()).WithSync();
-			if (!nroSerieResult.TryGetValue(out NumeroSerieDoDispositivo? numeroSerieDispositivo, out AvisosDispositivo avisosNroSerie) || avisosNroSerie != 0)
+			if (!nroSerieResult.TryGetValue(out NumeroSerieDoDispositivo? numeroSerieDispositivo, out AvisosDispositivo avisosNroSerie) || avisosNroSerie != AvisosDispositivo.Ok)
 			{
 				return null;
 			}
 
 			IdentidadeCliente idCliente = numeroSerieDispositivo.IdentidadeCliente ?? new IdentidadeCliente(1);
 			var obterDispositivoResult = await bus.Send(new ObterInformacoesDispositivoPorNumeroSerie(idCliente, numeroSerieDispositivo.NumeroSerie!, Environment.GetEnvironmentVariable("SenhaDispositivo") ?? string.Empty)).WithSync();
-			if (!obterDispositivoResult.TryGetValue(out informacaoDispotivo, out AvisosDispositivo avisoDispositivo) || avisoDispositivo != 0)
+			if (!obterDispositivoResult.TryGetValue(out informacaoDispositivo, out AvisosDispositivo avisoDispositivo) || avisoDispositivo != AvisosDispositivo.Ok)
 			{
 				return null;
 			}
-			Result<Cliente, AvisosCliente> resultadoObterCliente = await bus.Send(new ObterCliente(informacaoDispotivo.Identidade, idCliente)).WithSync();
+			Result<Cliente, AvisosCliente> resultadoObterCliente = await bus.Send(new ObterCliente(informacaoDispositivo.Identidade, idCliente)).WithSync();
 			if (!resultadoObterCliente.TryGetValue(out Cliente? cliente, out AvisosCliente avisosCliente) || avisosCliente != 0)
 			{
 				return null;
 			}
-			if (informacaoDispotivo.TipoEmpresa != cliente.TipoEmpresa)
+			if (informacaoDispositivo.TipoEmpresa != cliente.TipoEmpresa)
 			{
-				informacaoDispotivo.TipoEmpresa = cliente.TipoEmpresa;
+				informacaoDispositivo.TipoEmpresa = cliente.TipoEmpresa;
 			}
 		}
 		catch (Exception e) when(e.Message == "The table 'dispositivo'.' was not found.")
 		{
 			Debug.WriteLine(e.Message);
-			return informacaoDispotivo;
+			return informacaoDispositivo;
 		}
-		return informacaoDispotivo;
+		return informacaoDispositivo;
 	}
 }

@@ -55,7 +55,6 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
             yield return CreateTransient<ModeloApresentacaoTelaInicialVeiculo>();
 
             yield return CreateTransient<ModeloApresentacaoDadosNavegacaoGuia>();
-            yield return CreateTransient<ModeloApresentacaoDadosNavegacaoGuia>();
             yield return CreateTransient<AplicativoVeiculoStartup>();
             yield return CreateSingleton<ServicoInformacaoDispositivo>();
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Linq;
 using Solribex.Mathematics.Model.Drawing;
 
@@ -8,24 +7,24 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
 {
     public class LegendaCustomColorCustomValuesStrategy : LegendWithPaint
     {
-        private readonly SortedList<(float, float), Solribex.Mathematics.Model.Drawing.Color> colorRanges;
-        private Solribex.Mathematics.Model.Drawing.Color colorDefault;
+        private readonly SortedList<(float, float), Color> colorRanges;
+        private Color colorDefault;
         private List<ColorRange> ranges = new();
 
         /// <summary>
         /// Estratégia que permite definir faixas de valor específicas e cores, diferente dos automáticos
         /// </summary>
-        public LegendaCustomColorCustomValuesStrategy(Solribex.Mathematics.Model.Drawing.Color colorDefault, IEnumerable<(float value, Solribex.Mathematics.Model.Drawing.Color color)> value)
+        public LegendaCustomColorCustomValuesStrategy(Color colorDefault, IEnumerable<(float value, Color color)> values)
         {
-            colorRanges = new SortedList<(float, float), Solribex.Mathematics.Model.Drawing.Color>(new RangeComparer());
+            colorRanges = new SortedList<(float, float), Color>(new RangeComparer());
             this.colorDefault = colorDefault;
-            BuildRanges(value);
+            BuildRanges(values);
             InitializeColorRanges();
         }
 
-        public Solribex.Mathematics.Model.Drawing.Color GetColor(float value)
+        public Color GetColor(float value)
         {
-            foreach (KeyValuePair<(float min, float max), Solribex.Mathematics.Model.Drawing.Color> range in
+            foreach (KeyValuePair<(float min, float max), Color> range in
                      colorRanges)
             {
                 if (value >= range.Key.min && value <= range.Key.max)
@@ -48,7 +47,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
             return ranges;
         }
 
-        private void BuildRanges(IEnumerable<(float value, Solribex.Mathematics.Model.Drawing.Color color)> values)
+        private void BuildRanges(IEnumerable<(float value, Color color)> values)
         {
             var items = values.OrderByDescending(p => p.value).ToList();
 
@@ -70,14 +69,14 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
                     }
                     else
                     {
-                         var minValue = items[i - 1].value;
-                        AddToColorRanges((-minValue, -value), color);
-                        AddToColorRanges((value, minValue), color);
+                         var previousValue = items[i - 1].value;
+                        AddToColorRanges((-previousValue, -value), color);
+                        AddToColorRanges((value, previousValue), color);
                     }
                 }
             }
         }
-        private void AddToColorRanges((float, float) range, Solribex.Mathematics.Model.Drawing.Color color)
+        private void AddToColorRanges((float, float) range, Color color)
         {
             colorRanges.TryAdd(range, color);
         }

@@ -45,10 +45,10 @@ public class ModeloApresentacaoVeiculoGuia3D : ModeloApresentacaoConfiguracaoVei
     protected override async Task OnRunStarting(SessaoDoDispositivo input)
     {
         await base.OnRunStarting(input).WithSync();
-        await this.NavegarParaNavegacaoHarvester().WithSync();
+        await this.NavegarParaNavegacaoGuia().WithSync();
     }
 
-    private async Task NavegarParaNavegacaoHarvester()
+    private async Task NavegarParaNavegacaoGuia()
     {
         await this.NavigationController.PushAsync(this.fabricaApresentacaoNavegacaoGuia3D.Create(), this.ComandoInicializar).WithSync();
         await this.FuncaoVoltar().WithSync();

@@ -44,10 +44,10 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
         protected override async Task OnRunStarting(Void input)
         {
             await GetCultureInfo();
-            NavegarParaNavegacao();
+            NavegarParaTelaInicial();
         }
 
-        private async Task NavegarParaNavegacao()
+        private async Task NavegarParaTelaInicial()
         {
             await navigationController.PushAsync(fabricaApresentacaoTelaInicialVeiculo.Create());
             await navigationController.PopAsync(this);
@@ -60,7 +60,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
             if (consulta.TryGetValue(out var sessaoDoDispositivo, out var avisosSessaoDoDispositivo) &&
                 avisosSessaoDoDispositivo == AvisosSessaoDoDispositivo.EncontrouTodosOsDados)
             {
-                var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                var culture = Thread.CurrentThread.CurrentCulture;
 
                 var consultaDisp = await bus.Send(new ObterDispositivo(sessaoDoDispositivo.Identidade.IdentidadeDispositivo,
                     sessaoDoDispositivo.Identidade.IdentidadeDispositivo));

@@ -100,12 +100,12 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
             var totalTime = (ModeloAplicacaoControladorVeiculoGuia.Indicadores.TempoTranslado ?? 0) + (ModeloAplicacaoControladorVeiculoGuia.Indicadores.TempoTrabalhando ?? 0) + (ModeloAplicacaoControladorVeiculoGuia.Indicadores.TempoParado ?? 0);
             if(totalTime == 0)
                 totalTime = 1; // sem tempo registrado: 0% em cada
-            var EnTransladoPorcentagem = ((ModeloAplicacaoControladorVeiculoGuia.Indicadores.TempoTranslado ?? 0) * 100) / totalTime;
-            var TrabalhadoPorcentagem = ((ModeloAplicacaoControladorVeiculoGuia.Indicadores.TempoTrabalhando ?? 0) * 100) / totalTime;
-            var paradoPorcentagem = ((ModeloAplicacaoControladorVeiculoGuia.Indicadores.TempoParado ?? 0) * 100) / totalTime;
-            this.EnTransladoPorcentagem = EnTransladoPorcentagem.ToString("F2", CultureInfo.InvariantCulture) + "%";          
-            this.TrabalhadoPorcentagem = TrabalhadoPorcentagem.ToString("F2", CultureInfo.InvariantCulture) + "%";            
-            this.ParadoPorcentagem = paradoPorcentagem.ToString("F2", CultureInfo.InvariantCulture) + "%";
+            var porcentagemTranslado = ((ModeloAplicacaoControladorVeiculoGuia.Indicadores.TempoTranslado ?? 0) * 100) / totalTime;
+            var porcentagemTrabalhado = ((ModeloAplicacaoControladorVeiculoGuia.Indicadores.TempoTrabalhando ?? 0) * 100) / totalTime;
+            var porcentagemParado = ((ModeloAplicacaoControladorVeiculoGuia.Indicadores.TempoParado ?? 0) * 100) / totalTime;
+            EnTransladoPorcentagem = porcentagemTranslado.ToString("F2", CultureInfo.InvariantCulture) + "%";          
+            TrabalhadoPorcentagem = porcentagemTrabalhado.ToString("F2", CultureInfo.InvariantCulture) + "%";            
+            ParadoPorcentagem = porcentagemParado.ToString("F2", CultureInfo.InvariantCulture) + "%";
             
         }
     }

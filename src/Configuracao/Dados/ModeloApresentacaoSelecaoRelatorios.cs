@@ -72,7 +72,7 @@ public class ModeloApresentacaoSelecaoRelatorios : PresentationModelBase<Identid
 
         var consultaTrabalho =
             await bus.Send(new ObterTrabalho(sessaoDoDispositivo.Identidade.IdentidadeDispositivo, input)).WithSync();
-        if (consultaTrabalho.TryGetValue(out var trabalho, out var @if))
+        if (consultaTrabalho.TryGetValue(out var trabalho, out var _))
         {
             NomeDoTrabalho = trabalho.Nome;
         }

@@ -16,14 +16,14 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
     {
         protected ModeloApresentacaoConfiguracaoIdiomaAplicacao(Bus bus, ModeloAplicacaoControladorVeiculoGuia modeloAplicacaoControladorVeiculoGuia)
         {
-            var currentCultureBr = new CultureInfo("pt-BR");
-            var currentCultureAr = new CultureInfo("es-AR");
-            var currentCultureUs = new CultureInfo("en-US");
+            var culturaBr = new CultureInfo("pt-BR");
+            var culturaAr = new CultureInfo("es-AR");
+            var culturaUs = new CultureInfo("en-US");
 
             ModeloAplicacaoControladorVeiculoGuia = modeloAplicacaoControladorVeiculoGuia;
 
             ComandoSalvar = new SynchronizedCommand(TaskSalvar, SynchronizationBehavior.NoConcurrentExecution, true);
-            var listaDeIdiomas = new List<string>{  currentCultureBr.DisplayName, currentCultureAr.DisplayName, currentCultureUs.DisplayName };
+            var listaDeIdiomas = new List<string>{  culturaBr.DisplayName, culturaAr.DisplayName, culturaUs.DisplayName };
 
             ListaIdiomas = listaDeIdiomas;
             Bus = bus;
@@ -60,9 +60,9 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
 
         public async Task InicializarValores()
         {
-            await InicializarDadosConfiguracaoGps().WithSync();
+            await InicializarDadosIdioma().WithSync();
         }
-        protected virtual Task InicializarDadosConfiguracaoGps()
+        protected virtual Task InicializarDadosIdioma()
         {
             return Task.CompletedTask;
         }
