@@ -13,7 +13,7 @@ using Solribex.Presentation.View;
 
 namespace Solribex.Maquina.Controladores.ModeloApresentacao.Test;
 
-/// <summary>Home's configuration menu: vehicle speeds, sections, light bar, GPS antenna offset (jobs 7–10), and the installation menu (job 15).</summary>
+/// <summary>Home's configuration menu: vehicle speeds, sections, light bar, GPS antenna offset, and the installation menu.</summary>
 public class ConfiguracaoTestes
 {
     /// <summary>Home, then its configuration button: the configuration menu.</summary>

@@ -17,7 +17,7 @@ using Solribex.Plataforma;
 namespace Solribex.Maquina.Controladores.ModeloApresentacao.Test;
 
 /// <summary>
-/// The platform's GPS menu (job 16), the position sensor chosen per antenna type (job 24) and the old GPS configuration (job 21).
+/// The platform's GPS menu, the position sensor chosen per antenna type and the old GPS configuration.
 /// One class: the FlightGear test sets the process's <c>IpAddress</c> variable, so these never run side by side.
 /// </summary>
 public class GpsTestes

@@ -4,7 +4,7 @@ using Solribex.Mathematics.Model.Legends;
 
 namespace Solribex.Maquina.Controladores.ModeloApresentacao.Test;
 
-/// <summary>The two legend strategies of our own code (job 25).</summary>
+/// <summary>The two legend strategies of our own code.</summary>
 public class LegendasTestes
 {
     private static readonly Color Azul = new(0, 0, 255);

@@ -10,7 +10,7 @@ using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.Modu
 
 namespace Solribex.Maquina.Controladores.ModeloApresentacao.Test;
 
-/// <summary>Home's navigation button: the configured controller type's screens (jobs 4, 5, 6).</summary>
+/// <summary>Home's navigation button: the configured controller type's screens.</summary>
 public class NavegacaoTestes
 {
     [Fact]

@@ -9,7 +9,7 @@ using Solribex.Plataforma;
 
 namespace Solribex.Maquina.Controladores.ModeloApresentacao.Test;
 
-/// <summary>The panels a view opens over the navigation screen, where the controller is started (jobs 18 and 19).</summary>
+/// <summary>The panels a view opens over the navigation screen, where the controller is started.</summary>
 public class PaineisTestes
 {
     /// <summary>Home, then its navigation button: the Guia 2D navigation screen with the controller started.</summary>

@@ -14,7 +14,7 @@ using Solribex.Plataforma;
 
 namespace Solribex.Maquina.Controladores.ModeloApresentacao.Test;
 
-/// <summary>The device information service (job 22) and the analog position sensor's communication (job 23).</summary>
+/// <summary>The device information service and the analog position sensor's communication.</summary>
 public class ServicosTestes
 {
     [Fact]

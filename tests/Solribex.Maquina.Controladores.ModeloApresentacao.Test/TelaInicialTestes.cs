@@ -8,7 +8,7 @@ using Solribex.Presentation.View.UseCase;
 
 namespace Solribex.Maquina.Controladores.ModeloApresentacao.Test;
 
-/// <summary>The home screen, the controller type choice, the loading screen and leaving the app (jobs 1, 2, 3, 14, 20).</summary>
+/// <summary>The home screen, the controller type choice, the loading screen and leaving the app.</summary>
 public class TelaInicialTestes
 {
     /// <summary>Starts the app as the host does and returns home once it has loaded.</summary>
