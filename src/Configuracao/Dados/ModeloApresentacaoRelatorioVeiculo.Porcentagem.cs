@@ -12,11 +12,11 @@ public partial class ModeloApresentacaoRelatorioVeiculo
         var totalTime = (Indicadores.TempoTranslado ?? 0) + (Indicadores.TempoTrabalhando ?? 0) + (Indicadores.TempoParado ?? 0);
         if (totalTime == 0)
             totalTime = 1; // sem tempo registrado: 0% em cada
-        var emTransladoPorcentagem = ((Indicadores.TempoTranslado ?? 0) * 100) / totalTime;
-        var trabalhadoPorcentagem = ((Indicadores.TempoTrabalhando ?? 0) * 100) / totalTime;
-        var paradoPorcentagem = ((Indicadores.TempoParado ?? 0) * 100) / totalTime;
-        EmTransladoPorcentagem = emTransladoPorcentagem.ToString("F2", CultureInfo.InvariantCulture) + "%";
-        TrabalhadoPorcentagem = trabalhadoPorcentagem.ToString("F2", CultureInfo.InvariantCulture) + "%";
-        ParadoPorcentagem = paradoPorcentagem.ToString("F2", CultureInfo.InvariantCulture) + "%";
+        var porcentagemTranslado = ((Indicadores.TempoTranslado ?? 0) * 100) / totalTime;
+        var porcentagemTrabalhado = ((Indicadores.TempoTrabalhando ?? 0) * 100) / totalTime;
+        var porcentagemParado = ((Indicadores.TempoParado ?? 0) * 100) / totalTime;
+        EmTransladoPorcentagem = porcentagemTranslado.ToString("F2", CultureInfo.InvariantCulture) + "%";
+        TrabalhadoPorcentagem = porcentagemTrabalhado.ToString("F2", CultureInfo.InvariantCulture) + "%";
+        ParadoPorcentagem = porcentagemParado.ToString("F2", CultureInfo.InvariantCulture) + "%";
     }
 }
