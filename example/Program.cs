@@ -103,7 +103,7 @@ async Task Executar(string linha)
             if (retorno is Task tarefa)
             {
                 await tarefa;
-                retorno = tarefa.GetType().IsGenericType ? tarefa.GetType().GetProperty("Result").GetValue(tarefa) : null;
+                retorno = metodo.ReturnType.IsGenericType ? tarefa.GetType().GetProperty("Result").GetValue(tarefa) : null;
             }
             saida.WriteLine($"{resto} => {Texto(retorno, 0)}");
             return;
