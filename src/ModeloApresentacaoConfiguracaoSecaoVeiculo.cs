@@ -141,8 +141,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo
 
         protected override Task OnRunFinishing()
         {
-            base.OnRunFinishing();
-            return Task.CompletedTask;
+            return base.OnRunFinishing();
         }
 
         protected override async Task OnRunStarting(IdentidadeTipoControlador[] input)

@@ -42,6 +42,7 @@ public class ModeloApresentacaoTelaInicialVeiculo : PresentationModelBase<Void, 
 
     private readonly SynchronizationContext synchronizationContext;
     private readonly NavigationController navigationController;
+    private readonly MessageDialog messageDialog;
     private readonly Factory<PresenterBase<ModeloApresentacaoGerenciamentoTrabalho, IdentidadeTrabalho, IdentidadeTrabalho>> fabricaTelaGerenciarTrabalho;
 
     private readonly Factory<PresenterBase<ModeloApresentacaoOpcoesControladorVeiculo, Void, Void>> fabricaOpcoesControladorVeiculo;
@@ -57,6 +58,7 @@ public class ModeloApresentacaoTelaInicialVeiculo : PresentationModelBase<Void, 
     public ModeloApresentacaoTelaInicialVeiculo(Bus bus,
                                                 SynchronizationContext synchronizationContext,
                                                 NavigationController navigationController,
+                                                MessageDialog messageDialog,
                                                 Factory<PresenterBase<ModeloApresentacaoGerenciamentoTrabalho, IdentidadeTrabalho, IdentidadeTrabalho>> fabricaTelaGerenciarTrabalho,
                                                 Factory<PresenterBase<ModeloApresentacaoOpcoesControladorVeiculo, Void, Void>> fabricaOpcoesControladorVeiculo,
                                                 Factory<PresenterBase<ModeloApresentacaoConfiguracaoAplicativoVeiculo, Void, Void>> fabricaApresentacaoConfiguracaoAplicativo,
@@ -67,6 +69,7 @@ public class ModeloApresentacaoTelaInicialVeiculo : PresentationModelBase<Void, 
 
         this.synchronizationContext = synchronizationContext;
         this.navigationController = navigationController;
+        this.messageDialog = messageDialog;
 
         BtnVoltar = new SynchronizedCommand(TaskBtnVoltar, SynchronizationBehavior.BusyIndicator, true);
         BtnNavegacao = new SynchronizedCommand(TaskBtnNavegacao, SynchronizationBehavior.BusyIndicator, true);
@@ -350,7 +353,7 @@ public class ModeloApresentacaoTelaInicialVeiculo : PresentationModelBase<Void, 
             }
             else
             {
-                System.Diagnostics.Debug.WriteLine("Erro alterando sessão de dispositivo");
+                await messageDialog.ShowAsync($"Erro alterando sessão de dispositivo {resultado}").WithSync();
             }
         }
     }
@@ -358,9 +361,9 @@ public class ModeloApresentacaoTelaInicialVeiculo : PresentationModelBase<Void, 
     /// <summary>
     /// Sair do aplicativo.
     /// </summary>
-    private void TaskBtnGerenciar()
+    private async Task TaskBtnGerenciar()
     {
-        navigationController.PopAsync(this);
+        await navigationController.PopAsync(this).WithSync();
     }
 
     private async Task TaskBtnConfigurar()

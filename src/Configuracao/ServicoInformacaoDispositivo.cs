@@ -21,7 +21,7 @@ public class ServicoInformacaoDispositivo
 		this.bus = bus;
 	}
 
-	public InformacoesDispositivo InformacoeDispositivo => (informacoesDispositivo ??= ObterInformacoesDispositivo()).Result ?? new InformacoesDispositivo();
+	public InformacoesDispositivo InformacoeDispositivo => (informacoesDispositivo = informacoesDispositivo is { IsFaulted: false } ? informacoesDispositivo : Task.Run(ObterInformacoesDispositivo)).Result ?? new InformacoesDispositivo();
 
 	private async Task<InformacoesDispositivo?> ObterInformacoesDispositivo()
 	{

@@ -221,7 +221,7 @@ public class ComunicacaoSensorAnalogico : IDisposable
                 var consulta = await Bus.Send(obter);
                 if (!consulta.TryGetValue(out var componente,out var aviso))
                 {
-                    await messageDialog.ShowAsync(consulta.ToString(),
+                    await messageDialog.ShowAsync(aviso.ToString(),
                                                   Assets.LanguageResourcesVeiculo4.ErroConsultarEntAnal,
                                                   EventLevel.Error);
                     continue;

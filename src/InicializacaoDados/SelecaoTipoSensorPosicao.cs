@@ -312,12 +312,23 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
         }
         private async Task InicializarSetupPortaSerialVeiculo(DispositivoAplicativo<ParametrosAplicativoVeiculo> dispositivoAplicativo)
         {
-                await bus.Send(new AlterarSensorPosicaoSerial(dispositivoAplicativo.Identidade.IdentidadeDispositivo,
+                if (dispositivoAplicativo.Parametros.Baudrate == 9600)
+                {
+                    dispositivoAplicativo.Parametros.Baudrate = 115200;
+                    await RepositorioDispositivoAplicativoVeiculo
+                        .Alterar(bus, identidadeDispositivo: dispositivoAplicativo.Identidade.IdentidadeDispositivo, argumento: dispositivoAplicativo, cancellationToken: default);
+                }
+
+                var avisosComponenteSimulado = await bus.Send(new AlterarSensorPosicaoSerial(dispositivoAplicativo.Identidade.IdentidadeDispositivo,
                         true,
                         dispositivoAplicativo.Parametros.Porta ?? "/dev/ttyHSL1",
                         dispositivoAplicativo.Parametros.Baudrate ?? 115200,
                         true,
                         dispositivoAplicativo.Parametros.TipoAntena ?? TipoSensorPosicao.SensoPosicaoUDPVWReduzidoPreciso));
+                if (avisosComponenteSimulado != AvisosComponenteSimulado.Sucesso)
+                {
+                    await messageDialog.ShowAsync("Erro ao iniciar Simulador de Sensor de Posicao Serial", avisosComponenteSimulado.ToString());
+                }
         }
         private async Task InicializarSetupPortaSerialVeiculoPreciso(Dominio.Mensagens.ModuloCapacidade.Dados.IdentidadeDispositivo identidadeDispositivo)
         {
@@ -517,7 +528,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
             using var cts1 = new CancellationTokenSource(TimeSpan.FromSeconds(1));
             try
             {
-                var avisoSimulador = await Task.Run(() => bus.Send(new AlterarSensorPosicaoPrecisoArquivo(identidadeDispositivo, 0, string.Empty), CancellationToken.None),cts1.Token);
+                var avisoSimulador = await Task.Run(() => bus.Send(new AlterarSensorPosicaoPrecisoArquivo(identidadeDispositivo, 0, string.Empty), cts1.Token),cts1.Token);
                 if (avisoSimulador != AvisosComponenteSimulado.Sucesso)
                 {
 
@@ -530,7 +541,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
                 using var cts2 = new CancellationTokenSource(TimeSpan.FromSeconds(1));
                 try
                 {
-                    var avisoSimulador = await Task.Run(() => bus.Send(new AlterarSensorPosicaoPrecisoArquivo(identidadeDispositivo, false, string.Empty), CancellationToken.None), cts2.Token);
+                    var avisoSimulador = await Task.Run(() => bus.Send(new AlterarSensorPosicaoPrecisoArquivo(identidadeDispositivo, false, string.Empty), cts2.Token), cts2.Token);
 
                     if (avisoSimulador != AvisosComponenteSimulado.Sucesso)
                     {

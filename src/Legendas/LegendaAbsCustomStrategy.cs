@@ -196,9 +196,12 @@ public class LegendaAbsCustomStrategy : LegendWithPaint, Legend
             levelBlue += blueOffset;
             data += dataOffset;
 
-            this.legendas.Add(new Legenda(new Color((int)levelRed, (int)levelGreen, (int)levelBlue), data, data + dataOffset));
+            var levelColor = new Color((int)levelRed, (int)levelGreen, (int)levelBlue);
+            this.legendas.Add(new Legenda(levelColor, data, data + dataOffset));
+            this.ranges.Add(new ColorRange(levelColor, new Paint(this.paintSize, levelColor, this.fill), data, data + dataOffset));
         }
 
+        data += dataOffset;
         this.legendas.Add(new Legenda(this.endColor, data, int.MaxValue));
         this.ranges.Add(new ColorRange(this.endColor, new Paint(this.paintSize, this.endColor, this.fill), data, float.MaxValue));
     }

@@ -53,7 +53,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
 
             if (items.Count == 0)
             {
-                ranges.Add(new ColorRange(Colors.Red, new Paint(0, Colors.Red, true), float.MinValue, float.MaxValue));
+                ranges.Add(new ColorRange(colorDefault, new Paint(0, colorDefault, true), float.MinValue, float.MaxValue));
             }
             else
             {

@@ -621,6 +621,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
 
             foreach (var item in arquivos)
             {
+                shpFile?.Item2.Dispose();
                 shpFile = new Tuple<string, System.IO.Stream>(item.Key, item.Value);
                 break;
             }
@@ -650,6 +651,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
 
             foreach (var item in arquivos)
             {
+                dbfFile?.Item2.Dispose();
                 dbfFile = new Tuple<string, System.IO.Stream>(item.Key, item.Value);
                 break;
             }
@@ -676,10 +678,10 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
             if (fileShpName.Length < 2 || fileDbfName.Length < 2)
                 return;
 
-            if (fileShpName[0] != fileDbfName[0])
+            if (string.Join('.', fileShpName[..^1]) != string.Join('.', fileDbfName[..^1]))
                 return;
 
-            if (fileShpName[1] != "shp" || fileDbfName[1] != "dbf")
+            if (!fileShpName[^1].Equals("shp", StringComparison.OrdinalIgnoreCase) || !fileDbfName[^1].Equals("dbf", StringComparison.OrdinalIgnoreCase))
                 return;
 
             CarregarShapeImportadoBoolean = true;
@@ -696,10 +698,10 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
             if (fileShpName.Length < 2 || fileDbfName.Length < 2)
                 return;
 
-            if (fileShpName[0] != fileDbfName[0])
+            if (string.Join('.', fileShpName[..^1]) != string.Join('.', fileDbfName[..^1]))
                 return;
 
-            if (fileShpName[1] != "shp" || fileDbfName[1] != "dbf")
+            if (!fileShpName[^1].Equals("shp", StringComparison.OrdinalIgnoreCase) || !fileDbfName[^1].Equals("dbf", StringComparison.OrdinalIgnoreCase))
                 return;
 
             var shapeMap = Mathematics.Infraestrutura.Shapefile.ShapefileParser.ReadShapeFile(shpFile.Item2, dbfFile.Item2);
@@ -735,10 +737,10 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
             if (fileShpName.Length < 2 || fileDbfName.Length < 2)
                 return;
 
-            if (fileShpName[0] != fileDbfName[0])
+            if (string.Join('.', fileShpName[..^1]) != string.Join('.', fileDbfName[..^1]))
                 return;
 
-            if (fileShpName[1] != "shp" || fileDbfName[1] != "dbf")
+            if (!fileShpName[^1].Equals("shp", StringComparison.OrdinalIgnoreCase) || !fileDbfName[^1].Equals("dbf", StringComparison.OrdinalIgnoreCase))
                 return;
 
             var shapeMap = Mathematics.Infraestrutura.Shapefile.ShapefileParser.ReadShapeFile(shpFile.Item2, dbfFile.Item2);

@@ -44,7 +44,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
         protected override async Task OnRunStarting(Void input)
         {
             await GetCultureInfo();
-            NavegarParaTelaInicial();
+            await NavegarParaTelaInicial();
         }
 
         private async Task NavegarParaTelaInicial()

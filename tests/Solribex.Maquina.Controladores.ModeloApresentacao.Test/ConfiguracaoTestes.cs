@@ -172,9 +172,9 @@ public class ConfiguracaoTestes
         var antena = await Abrir<ModeloApresentacaoConfiguracaoVeiculoDeslocamentoAntenaGps>(ambiente, gps.BtnDeslocamentoHorizontal, t => t.ComponenteSelecionado is not null);
         Assert.Equal((5, 50d, 1, false), (antena.ComponenteSelecionado.Identidade.Valor, antena.DeslocamentoXcmValue, antena.DeslocamentoXbuttons, antena.IsSalvarEnabled));
 
-        antena.DeslocamentoXcmValue = 75;
-        antena.DeslocamentoXbuttons = -1;
+        antena.DeslocamentoXbuttons = -1; // the direction alone enables saving
         Assert.True(antena.IsSalvarEnabled);
+        antena.DeslocamentoXcmValue = 75;
         await ambiente.Executar(antena.ComandoSalvar);
 
         Assert.Equal([-0.75, 0], ambiente.Dados.SensoresPosicao[0].Deslocamento);

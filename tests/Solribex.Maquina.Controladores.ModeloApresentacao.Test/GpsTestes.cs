@@ -10,6 +10,8 @@ using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.Conf
 using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.InicializacaoDados;
 using Solribex.Maquina.Mensagens.ModuloCapacidade.DispositivosAplicativo;
 using Solribex.Maquina.Embarcado.Componentes.Mensagens.ModuloBasico.SensoresPosicao.Dados;
+using Solribex.Maquina.Embarcado.Componentes.Mensagens.ModuloSimulado;
+using Solribex.Maquina.Embarcado.Componentes.Mensagens.ModuloSimulado.ModuloBasico;
 using Solribex.Maquina.Mensagens.ModuloCapacidade.Aplicativos.Dados;
 using Solribex.Maquina.Mensagens.ModuloControlador.TiposControlador.Dados;
 using Solribex.Plataforma;
@@ -84,6 +86,42 @@ public class GpsTestes
         Assert.Equal((modulo, preciso), (sensor.Modulo, sensor.Preciso));
         await selecao.SelecionarTipoSensorPosicao(dispositivo, tipo, false, preciso);
         Assert.Empty(Simulados(ambiente));
+    }
+
+    /// <summary>The plain serial sensor started with the app's record: 9600 baud is raised to 115200 and saved; a failure is said.</summary>
+    [Fact]
+    public async Task SelecaoSensor_SerialDoAplicativo_Corrige9600EDizAFalha()
+    {
+        var ambiente = new Ambiente(d => d.Aplicativo.Baudrate = 9600);
+        var selecao = ambiente.Resolver<SelecaoTipoSensorPosicao>();
+        var identidade = new Dominio.Mensagens.ModuloCapacidade.Dados.IdentidadeDispositivo(1);
+        (await RepositorioDispositivoAplicativoVeiculo.ObterOuInicializar(ambiente.Bus, identidade, identidade)).TryGetValue(out var dispositivo, out _);
+
+        await selecao.SelecionarTipoSensorPosicao(dispositivo, TipoSensorPosicao.SensoPosicaoTCPNMEAPreciso, true, false);
+        Assert.Equal((115200u, 115200u), (Assert.Single(Simulados(ambiente)).Baudrate, ambiente.Dados.Aplicativo.Baudrate));
+        await selecao.SelecionarTipoSensorPosicao(dispositivo, TipoSensorPosicao.SensoPosicaoTCPNMEAPreciso, false, false);
+
+        dispositivo.Parametros.Porta = "";
+        await selecao.SelecionarTipoSensorPosicao(dispositivo, TipoSensorPosicao.SensoPosicaoTCPNMEAPreciso, true, false);
+        Assert.Contains("Erro ao iniciar Simulador de Sensor de Posicao Serial", ambiente.Saida.ToString());
+    }
+
+    /// <summary>Stopping the precise file sensor gives up on a device that does not answer, a second a try, and says so.</summary>
+    [Fact]
+    public async Task SelecaoSensor_ArquivoPrecisoSemResposta_DesisteEDiz()
+    {
+        var ambiente = new Ambiente();
+        ambiente.Bus.RegisterHandler<AlterarSensorPosicaoPrecisoArquivo, AvisosComponenteSimulado>(async (_, cancelamento) =>
+        {
+            await Task.Delay(Timeout.Infinite, cancelamento);
+            return AvisosComponenteSimulado.Sucesso;
+        });
+
+        var parada = ambiente.Resolver<SelecaoTipoSensorPosicao>().SelecionarTipoSensorPosicao(
+            new Dominio.Mensagens.ModuloCapacidade.Dados.IdentidadeDispositivo(1), TipoSensorPosicao.SensoPosicaoSimuladoPreciso, false);
+
+        Assert.Same(parada, await Task.WhenAny(parada, Task.Delay(5000)));
+        Assert.Contains("Erro ao finalizar Sensor Posição Arquivo", ambiente.Saida.ToString());
     }
 
     [Fact]

@@ -30,9 +30,11 @@ public class LegendasTestes
     public void Abs_FaixasPaintFixoNiveisEValidacao()
     {
         var legenda = new LegendaAbsCustomStrategy(Azul, Vermelho, 0, 10, 2, 5, false);
+        // One range a level, each where GetColor gives its colour.
         Assert.Equal(
-            [new ColorRange(Azul, new Paint(2, Azul, false), float.MinValue, 2), new ColorRange(Vermelho, new Paint(2, Vermelho, false), 6, float.MaxValue)],
-            legenda.GetRanges());
+            [(float.MinValue, 2f, Azul), (2f, 4f, new Color(51, 0, 204)), (4f, 6f, new Color(102, 0, 153)), (6f, 8f, new Color(153, 0, 102)), (8f, float.MaxValue, Vermelho)],
+            legenda.GetRanges().Select(r => (r.MinValue, r.MaxValue, r.Color)));
+        Assert.Equal(new Paint(2, Vermelho, false), legenda.GetRanges().Last().Paint);
 
         var paint = new Paint(4, Colors.Red, true);
         Assert.Equal(paint, new LegendaAbsCustomStrategy(Azul, Vermelho, 0, 10, 2, 5, paint).GetPaint(1));
@@ -59,7 +61,7 @@ public class LegendasTestes
     }
 
     [Fact]
-    public void ValoresCustom_FaixasOrdenadas_SemValoresUmaFaixaVermelha()
+    public void ValoresCustom_FaixasOrdenadas_SemValoresUmaFaixaDaCorPadrao()
     {
         var verde = new Color(0, 255, 0);
         var amarelo = new Color(255, 255, 0);
@@ -70,7 +72,7 @@ public class LegendasTestes
             legenda.GetRanges().Select(r => (r.MinValue, r.MaxValue, r.Color)));
 
         var vazia = new LegendaCustomColorCustomValuesStrategy(Azul, []);
-        Assert.Equal((float.MinValue, float.MaxValue, Colors.Red), vazia.GetRanges().Select(r => (r.MinValue, r.MaxValue, r.Color)).Single());
+        Assert.Equal((float.MinValue, float.MaxValue, Azul), vazia.GetRanges().Select(r => (r.MinValue, r.MaxValue, r.Color)).Single());
         Assert.Equal(Azul, vazia.GetColor(1));
     }
 }

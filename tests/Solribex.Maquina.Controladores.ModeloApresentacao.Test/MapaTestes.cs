@@ -169,10 +169,10 @@ public class MapaTestes
     }
 
     [Fact]
-    public async Task Mapa3D_ArquivoErradoDaMensagem_ParDeNomesDiferentesNaoImporta()
+    public async Task Mapa3D_ArquivoErradoDaMensagem_ParDeNomesDiferentesNaoImporta_NomeComPontosImporta()
     {
         var pasta = Shapefiles();
-        var ambiente = new Ambiente(respostas: string.Join('\n', new[] { "linhas.shp", "linhas.dbf", "borda.shp", "borda.dbf", "borda.shp", "linhas.dbf" }.Select(f => Path.Combine(pasta, f))));
+        var ambiente = new Ambiente(respostas: string.Join('\n', new[] { "linhas.shp", "linhas.dbf", "borda.shp", "borda.dbf", "borda.shp", "linhas.dbf", "talhao.v2.SHP", "talhao.v2.DBF" }.Select(f => Path.Combine(pasta, f))));
         var tela = await Mapa3D(ambiente);
 
         await Carregar(ambiente, tela, "linhas.shp", "linhas.dbf");
@@ -188,6 +188,14 @@ public class MapaTestes
         await ambiente.Executar(tela.ComandoCarregarBordaduraImportada);
 
         Assert.Empty(ambiente.Dados.ComandosControlador);
+
+        // A pair named with more dots and upper-case extensions is a pair too.
+        File.Copy(Path.Combine(pasta, "borda.shp"), Path.Combine(pasta, "talhao.v2.SHP"));
+        File.Copy(Path.Combine(pasta, "borda.dbf"), Path.Combine(pasta, "talhao.v2.DBF"));
+        await Carregar(ambiente, tela, "talhao.v2.SHP", "talhao.v2.DBF");
+        Assert.True(tela.CarregarShapeImportadoBoolean);
+        await ambiente.Executar(tela.ComandoCarregarBordaduraImportada);
+        Assert.Equal("ImportarBordadura", Assert.Single(ambiente.Dados.ComandosControlador).Comando);
         Directory.Delete(pasta, true);
     }
 

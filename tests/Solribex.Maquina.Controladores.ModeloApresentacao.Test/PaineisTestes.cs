@@ -1,3 +1,4 @@
+using System.Reflection;
 using Solribex.Maquina.Controladores.ModeloAplicacao.Veiculo.ModeloAplicacaoControlador.VeiculoGuia;
 using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo;
 using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.Configuracao.Dados;
@@ -5,6 +6,8 @@ using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.Conf
 using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.Configuracao.MeuAplicativo;
 using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.ModuloGuia;
 using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.TelaMenus;
+using Solribex.Maquina.Mensagens.ModuloCapacidade.Dispositivos;
+using Solribex.Maquina.Mensagens.ModuloCapacidade.Dispositivos.Dados;
 using Solribex.Plataforma;
 
 namespace Solribex.Maquina.Controladores.ModeloApresentacao.Test;
@@ -74,6 +77,11 @@ public class PaineisTestes
         await Task.Delay(1100);
         controlador.Indicadores.TempoParado = 0; // no time at all
         Assert.Equal(("0.00%", "0.00%", "0.00%"), (relatorio.TrabalhadoPorcentagem, relatorio.EnTransladoPorcentagem, relatorio.ParadoPorcentagem));
+        // Past midnight the second of the day is below the last update's: the panel goes on updating.
+        typeof(ModeloApresentacaoConfiguracaoRelatorio).GetField("timeIndicador", BindingFlags.NonPublic | BindingFlags.Instance)
+            .SetValue(relatorio, (int)DateTime.Now.TimeOfDay.TotalSeconds + 1);
+        controlador.Indicadores.TempoParado = 10;
+        Assert.Equal("100.00%", relatorio.ParadoPorcentagem);
         await ambiente.Navegacao.PopAsync();
 
         Assert.True((await ambiente.Abrir<ModeloApresentacaoBarraDireitaGuia2D>()).CheckTerminarCurva());
@@ -85,6 +93,20 @@ public class PaineisTestes
         await Ambiente.Esperar(() => ambiente.Navegacao.Topo is ModeloApresentacaoNavegacaoGuia2D);
         await ambiente.Executar((await ambiente.Abrir<ModeloApresentacaoVeiculoTest>()).ComandoVoltar);
         await Ambiente.Esperar(() => ambiente.Navegacao.Topo is ModeloApresentacaoNavegacaoGuia2D);
+    }
+
+    /// <summary>System information: a failing serial number query is not hidden behind an empty number.</summary>
+    [Fact]
+    public async Task InformacaoSistema_FalhaDoNumeroDeSerieNaoFicaEscondida()
+    {
+        var ambiente = new Ambiente();
+        ambiente.Bus.RegisterHandler<ObterNumeroSerieDoDispositivo, Result<NumeroSerieDoDispositivo, AvisosDispositivo>>((_, _) => throw new IOException("sem resposta"));
+        Task abertura = null;
+
+        await ambiente.Abrir<ModeloApresentacaoConfiguracaoInformacaoSistema, Void, Void>(Void.Value, t => abertura = t);
+
+        Assert.True(abertura.IsFaulted);
+        Assert.IsType<IOException>(abertura.Exception.GetBaseException());
     }
 
     [Theory]

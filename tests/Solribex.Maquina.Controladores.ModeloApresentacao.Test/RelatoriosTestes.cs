@@ -1,11 +1,16 @@
+using Microsoft.Extensions.DependencyInjection;
 using Solribex.Maquina.Cadastro.DominioControlador.Mensagens.ModuloVeiculo.Sensores;
 using Solribex.Maquina.Cadastro.DominioOperacao.Mensagens.ApontamentosAlarme;
 using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo;
 using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.Configuracao.Dados;
+using Solribex.Maquina.Mensagens.ModuloCapacidade.Trabalhos.Dados;
 using Solribex.Maquina.Mensagens.ModuloControlador.TiposAplicacao.Dados;
 using Solribex.Maquina.Mensagens.ModuloOperacao.ApontamentosAlarme.Dados;
 using Solribex.Dominio.Mensagens.ModuloCapacidade.Dados;
+using Solribex.Framework.Aplicacao.Messaging;
 using Solribex.Plataforma;
+using Solribex.Presentation.View;
+using Solribex.Presentation.View.UseCase;
 
 namespace Solribex.Maquina.Controladores.ModeloApresentacao.Test;
 
@@ -135,5 +140,37 @@ public class RelatoriosTestes
         await Ambiente.Esperar(() => relatorio.ParadoPorcentagem != string.Empty);
 
         Assert.Equal(("0.00%", "0.00%", "0.00%"), (relatorio.TrabalhadoPorcentagem, relatorio.EmTransladoPorcentagem, relatorio.ParadoPorcentagem));
+    }
+
+    /// <summary>The view learns the job's name when it arrives; a job that is not found is said, and the name stays empty.</summary>
+    [Fact]
+    public async Task MenuRelatorios_NomeDoTrabalhoAvisado_TrabalhoNaoEncontradoDito()
+    {
+        var ambiente = new Ambiente();
+        var menu = ActivatorUtilities.CreateInstance<MenuAvisando>(ambiente.Provider);
+
+        _ = ambiente.Navegacao.PushAsync(new PresenterBase<ModeloApresentacaoSelecaoRelatorios, IdentidadeTrabalho, Void>(menu), new IdentidadeTrabalho(1));
+        await Ambiente.Esperar(() => menu.NomeDoTrabalho == "Soja");
+        Assert.Contains(nameof(menu.NomeDoTrabalho), menu.Avisados);
+
+        var outro = await ambiente.Abrir<ModeloApresentacaoSelecaoRelatorios, IdentidadeTrabalho, Void>(new IdentidadeTrabalho(9));
+        Assert.Equal("", outro.NomeDoTrabalho);
+        Assert.Contains("Trabalho não encontrado TrabalhoNaoEncontrado", ambiente.Saida.ToString());
+    }
+
+    /// <summary>The reports menu with the notifications a bound view would get.</summary>
+    private sealed class MenuAvisando(NavigationController navegacao, Bus bus, MessageDialog dialogo,
+        Factory<PresenterBase<ModeloApresentacaoListaDeAlarmesVeiculoGuia, IdentidadeTrabalho, Void>> alarmes,
+        Factory<PresenterBase<ModeloApresentacaoRelatorioVeiculo, IdentidadeTrabalho, Void>> relatorio,
+        Factory<PresenterBase<ModeloApresentacaoMapa, IdentidadeTrabalho, Void>> mapa)
+        : ModeloApresentacaoSelecaoRelatorios(navegacao, bus, dialogo, alarmes, relatorio, mapa)
+    {
+        public List<string> Avisados { get; } = [];
+
+        public override void OnPropertyChanged(string propertyName = null)
+        {
+            Avisados.Add(propertyName);
+            base.OnPropertyChanged(propertyName);
+        }
     }
 }

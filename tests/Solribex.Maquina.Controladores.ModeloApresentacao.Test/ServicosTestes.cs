@@ -1,4 +1,5 @@
 using Solribex.Dominio.Mensagens.ModuloCapacidade.Dados;
+using Solribex.Framework.Aplicacao.Messaging;
 using Solribex.Maquina.Cadastro.DominioCapacidade.Mensagens.ModuloBase.Aplicativos;
 using Solribex.Maquina.Cadastro.DominioControlador.Mensagens.ModuloBase.TiposAplicacao;
 using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.Configuracao;
@@ -73,6 +74,41 @@ public class ServicosTestes
         var informacoes = ambiente.Resolver<ServicoInformacaoDispositivo>().InformacoeDispositivo;
 
         Assert.Equal((encontrado, esperado), (informacoes.Identidade is not null, informacoes.TipoEmpresa));
+    }
+
+    /// <summary>A failed lookup is asked again at the next read, and a read on a screen's thread (whose queue waits while
+    /// the read blocks it) ends.</summary>
+    [Fact]
+    public void InformacoesDispositivo_FalhaNaoFicaGuardada_LidaNaThreadDaTela()
+    {
+        var ambiente = new Ambiente();
+        var dispositivo = new Bus();
+        _ = new Backend(dispositivo, ambiente.Dados);
+        var falhas = 1;
+        ambiente.Bus.RegisterHandler<ObterNumeroSerieDoDispositivo, Result<NumeroSerieDoDispositivo, AvisosDispositivo>>(async (mensagem, cancelamento) =>
+        {
+            await Task.Delay(10);
+            return falhas-- > 0 ? throw new IOException("sem resposta") : await dispositivo.Send(mensagem, cancelamento);
+        });
+        var servico = ambiente.Resolver<ServicoInformacaoDispositivo>();
+
+        Assert.Throws<AggregateException>(() => servico.InformacoeDispositivo);
+        var leitura = Task.Factory.StartNew(() =>
+        {
+            SynchronizationContext.SetSynchronizationContext(new TelaBloqueada());
+            return servico.InformacoeDispositivo;
+        }, TaskCreationOptions.LongRunning);
+
+        Assert.True(leitura.Wait(TimeSpan.FromSeconds(5)), "blocked");
+        Assert.Equal(new IdentidadeDispositivo(1), leitura.Result.Identidade);
+    }
+
+    /// <summary>A screen's thread, blocked: what is posted to it waits.</summary>
+    private sealed class TelaBloqueada : SynchronizationContext
+    {
+        public override void Post(SendOrPostCallback d, object state)
+        {
+        }
     }
 
     [Fact]

@@ -4,6 +4,10 @@ using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo;
 using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.Assets;
 using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.Configuracao.Veiculo;
 using Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.TelaMenus;
+using Solribex.Maquina.Mensagens.ModuloCapacidade.Operadores;
+using Solribex.Maquina.Mensagens.ModuloCapacidade.Operadores.Dados;
+using Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDoDispositivo;
+using Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDoDispositivo.Dados;
 using Solribex.Presentation.View.UseCase;
 
 namespace Solribex.Maquina.Controladores.ModeloApresentacao.Test;
@@ -108,6 +112,34 @@ public class TelaInicialTestes
         await ambiente.Executar(ambiente.Topo<ModeloApresentacaoTelaInicialVeiculo>().BtnVoltar);
         await Ambiente.Esperar(() => tarefa.IsCompleted);
         Assert.Empty(ambiente.Navegacao.Pilha);
+    }
+
+    /// <summary>When home cannot start, the loading screen ends with that failure rather than staying on top.</summary>
+    [Fact]
+    public async Task TelaDeCarregamento_InicioFalha_TerminaComAFalha()
+    {
+        var ambiente = new Ambiente();
+        ambiente.Bus.RegisterHandler<ObterOperador, Result<Operador, AvisosOperador>>((_, _) => throw new IOException("sem resposta"));
+
+        var tarefa = ambiente.Navegacao.PushAsync(ambiente.Resolver<Factory<PresenterBase<ModeloApresentacaoVeiculoLoadingScreen, Void, Void>>>().Create());
+        await Ambiente.Esperar(() => tarefa.IsCompleted);
+
+        Assert.IsType<IOException>(tarefa.Exception?.GetBaseException());
+        Assert.Empty(ambiente.Navegacao.Pilha);
+    }
+
+    /// <summary>Navigation saves the job into the session; when the session refuses it, that is said and nothing opens.</summary>
+    [Fact]
+    public async Task Navegacao_SessaoRecusaOTrabalho_DizENaoAbre()
+    {
+        var ambiente = new Ambiente();
+        var inicio = await Iniciar(ambiente);
+        ambiente.Bus.RegisterHandler<AlterarComandoSessaoDoDispositivo, AvisosSessaoDoDispositivo>((_, _) => Task.FromResult(AvisosSessaoDoDispositivo.FalhaNaConexao));
+
+        await ambiente.Executar(inicio.BtnNavegacao);
+
+        Assert.Same(inicio, ambiente.Navegacao.Topo);
+        Assert.Contains("Erro alterando sessão de dispositivo FalhaNaConexao", ambiente.Saida.ToString());
     }
 
     /// <summary>Types 1 and 2 name the app and enable it; any other type (the default branch) asks for one and leaves

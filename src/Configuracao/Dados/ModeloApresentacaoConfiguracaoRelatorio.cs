@@ -93,7 +93,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
         {
             var now = (int)DateTime.Now.TimeOfDay.TotalSeconds;
 
-            if(now - timeIndicador < 1)
+            if(now - timeIndicador is >= 0 and < 1)
                 return;
 
             timeIndicador = now;

@@ -381,7 +381,7 @@ public class ModeloApresentacaoListaDeAlarmesVeiculoGuia :
 	{
 		await ContextSwitcher.SwitchTo(this.synchronizationContext);
 
-		listTodasAlarmes.Insert(0, new AlarmData(notification.ApontamentoAlarmeResumido.Identidade.IdentidadeAlarme, notification.ApontamentoAlarmeResumido.Identidade.DataHora.ToDateTime(), false));
+		listTodasAlarmes.Insert(0, new AlarmData(notification.ApontamentoAlarmeResumido.Identidade.IdentidadeAlarme, notification.ApontamentoAlarmeResumido.Identidade.DataHora.ToDateTime(), true));
 
 		if (!this.TiposDeAlarme.Contains(this.listTodasAlarmes[0].Name))
 			this.TiposDeAlarme.Add(this.listTodasAlarmes[0].Name);

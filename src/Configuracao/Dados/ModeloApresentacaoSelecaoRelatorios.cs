@@ -55,7 +55,7 @@ public class ModeloApresentacaoSelecaoRelatorios : PresentationModelBase<Identid
     public ICommand BtnAlarmes { get; }
     public ICommand BtnIndicadores { get; }
     public ICommand BtnMapa { get; }
-    public string NomeDoTrabalho { get; private set; }
+    public string NomeDoTrabalho { get; private set { field = value; OnPropertyChanged(); } }
 
     /// <inheritdoc />
     protected override async Task OnRunStarting(IdentidadeTrabalho input)
@@ -72,9 +72,13 @@ public class ModeloApresentacaoSelecaoRelatorios : PresentationModelBase<Identid
 
         var consultaTrabalho =
             await bus.Send(new ObterTrabalho(sessaoDoDispositivo.Identidade.IdentidadeDispositivo, input)).WithSync();
-        if (consultaTrabalho.TryGetValue(out var trabalho, out var _))
+        if (consultaTrabalho.TryGetValue(out var trabalho, out var avisoTrabalho))
         {
             NomeDoTrabalho = trabalho.Nome;
+        }
+        else
+        {
+            await messageDialog.ShowAsync($"Trabalho não encontrado {avisoTrabalho}").WithSync();
         }
     }
 

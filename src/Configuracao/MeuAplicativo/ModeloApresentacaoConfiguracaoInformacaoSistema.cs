@@ -15,8 +15,6 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
         public ModeloApresentacaoConfiguracaoInformacaoSistema(Bus bus)
         {
             this.bus = bus;
-
-            GetNumeroDeSerieDispositivo();        
         }
 
         private string numeroSerieTexto = string.Empty;
@@ -33,7 +31,7 @@ namespace Solribex.Maquina.Controladores.ModeloApresentacao.Aplicativos.Veiculo.
         }
         protected override Task OnRunStarting(Void input)
         {
-            return Task.CompletedTask;
+            return GetNumeroDeSerieDispositivo();
         }
         private async Task GetNumeroDeSerieDispositivo()
         {

@@ -138,6 +138,7 @@ public class ModeloApresentacaoConfiguracaoVeiculoDeslocamentoAntenaGps : Presen
         {
             if (this._DeslocamentoXbuttons == value) return;
             this._DeslocamentoXbuttons = value;
+            this.OnDeslocamentoXcmValueChanged();
             this.OnPropertyChanged();
         }
     }
